@@ -748,7 +748,7 @@ public class Car : Element
             if(RalnoTec.instance.getInt("int_fists") >= 1) _doWinAnimation();
             else _doLoseAnimation();
         }
-        else if(_track.data.type == RACE_TYPE.NORMAL)
+        else if(_track.data.type == RACE_TYPE.RACE)
         {
             int place = 1;
             // Place is 1 plus the cars after _cars[0] with smaller z. Places beyond 3 play the

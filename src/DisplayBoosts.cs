@@ -35,7 +35,7 @@ public class DisplayBoosts : DisplayBase
 
 	protected override void _refresh()
 	{
-		_text.setText(RalnoTec.instance.getInt("int_boosts_hit").ToString());
+		_text.setText(RalnoTec.instance.getInt(_updateValue()).ToString());
 		
 		// Each refresh, including the first one in the constructor, pops the scale up by 0.2 and
 		// eases it back over 0.1 seconds.

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using JsonFx.Json;
 
 /// <summary>
 /// Scene object built from a data dictionary. It owns its GameObject and its child elements, and

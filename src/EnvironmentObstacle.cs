@@ -83,7 +83,7 @@ public class EnvironmentObstacle : MonoBehaviour
 
                 // The log line reads string preferences through DataCloud.instance, which must
                 // exist at this point.
-                if (_allCars[i].controlMode == ConstantsGameplay.CONTROL_MODE_NONE)
+                if (_allCars[i].controlMode == CAR_CONTROL.PLAYER)
                 {
                     DataLogger.addGameAction("ran into a stopping obstacle", ConstantsGameplay.getDataForWorldId(DataCloud.instance.getString("string_pref_world")).name + " " + ConstantsGameplay.xmlStringToName(DataCloud.instance.getString("string_pref_track")) + " Set Piece");
                 }

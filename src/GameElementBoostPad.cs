@@ -11,7 +11,7 @@ public class GameElementBoostPad : GameElement {
 	protected override void _runRepeatedCarCollision (Car pCar)
 	{
 		pCar.doBoost();
-		if(pCar.controlMode == CONTROL_MODE.PLAYER) {
+		if(pCar.controlMode == CAR_CONTROL.PLAYER) {
 			DataLogger.addGameAction("hit a boost", ConstantsGameplay.getDataForWorldId(DataCloud.instance.getString("string_pref_world")).name + " " + ConstantsGameplay.xmlStringToName(DataCloud.instance.getString("string_pref_track")));
 		}
 		RalnoTec.instance.dispatcher.dispatchEvent(WMEvent.EventWithKeysAndObjects("event_hit_boost_pad"));

@@ -36,7 +36,7 @@ public class GameElementCone : GameElement {
 			RalnoTec.instance.sound.playClip("elem_cone_hit", 1.0f, true);
 		}
 		
-		if(pCar.controlMode == CONTROL_MODE.PLAYER) {
+		if(pCar.controlMode == CAR_CONTROL.PLAYER) {
 			DataLogger.addGameAction("ran into a non-stopping obstacle", ConstantsGameplay.getDataForWorldId(DataCloud.instance.getString("string_pref_world")).name + " " + ConstantsGameplay.xmlStringToName(DataCloud.instance.getString("string_pref_track")) + " Cone");
 		}
 	}

@@ -35,7 +35,7 @@ public class GameElementFence : GameElement {
 			RalnoTec.instance.sound.playClip("elem_fence_hit", 1.0f, true);
 		}
 		
-		if(pCar.controlMode == CONTROL_MODE.PLAYER) {
+		if(pCar.controlMode == CAR_CONTROL.PLAYER) {
 			DataLogger.addGameAction("ran into a stopping obstacle", ConstantsGameplay.getDataForWorldId(DataCloud.instance.getString("string_pref_world")).name + " " + ConstantsGameplay.xmlStringToName(DataCloud.instance.getString("string_pref_track")) + " Fence");
 		}
 	}

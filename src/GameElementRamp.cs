@@ -8,7 +8,7 @@ public class GameElementRamp : GameElement {
 	protected override void _runRepeatedCarCollision (Car pCar)
 	{
 		pCar.doJump(6f, true);
-		if(pCar.controlMode == CONTROL_MODE.PLAYER) {
+		if(pCar.controlMode == CAR_CONTROL.PLAYER) {
 			DataLogger.addGameAction("took a ramp", ConstantsGameplay.getDataForWorldId(DataCloud.instance.getString("string_pref_world")).name + " " + ConstantsGameplay.xmlStringToName(DataCloud.instance.getString("string_pref_track")));
 		}
 		RalnoTec.instance.sound.playClip("elem_ramp_hit", 1.0f, true);

@@ -28,7 +28,7 @@ public class GameElementRock : GameElement {
 		pCar.doBounce(0.75f, 0.7f, 0.2f, false);
 		RalnoTec.instance.sound.playClip("elem_rock_hit", 1.0f, true);
 		
-		if(pCar.controlMode == CONTROL_MODE.PLAYER) {
+		if(pCar.controlMode == CAR_CONTROL.PLAYER) {
 			DataLogger.addGameAction("ran into a stopping obstacle", ConstantsGameplay.getDataForWorldId(DataCloud.instance.getString("string_pref_world")).name + " " + ConstantsGameplay.xmlStringToName(DataCloud.instance.getString("string_pref_track")) + " Rock");
 		}
 	}

@@ -13,7 +13,7 @@ public class GameElementSlick : GameElement {
 		pCar.doSpinOut(1, 0.8f, 0.8f, false);
 		RalnoTec.instance.sound.playClip("elem_oil_hit", 1.0f, true);
 		
-		if(pCar.controlMode == CONTROL_MODE.PLAYER) {
+		if(pCar.controlMode == CAR_CONTROL.PLAYER) {
 			DataLogger.addGameAction("ran into a stopping obstacle", ConstantsGameplay.getDataForWorldId(DataCloud.instance.getString("string_pref_world")).name + " " + ConstantsGameplay.xmlStringToName(DataCloud.instance.getString("string_pref_track")) + " Slick");
 		}
 	}

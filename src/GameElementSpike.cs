@@ -14,7 +14,7 @@ public class GameElementSpike : GameElement {
 		pCar.doSpark(100, 0.5f);
 		RalnoTec.instance.sound.playClip("elem_spikes_hit", 1.0f, true);
 	
-		if(pCar.controlMode == CONTROL_MODE.PLAYER) {
+		if(pCar.controlMode == CAR_CONTROL.PLAYER) {
 			DataLogger.addGameAction("ran into a stopping obstacle", ConstantsGameplay.getDataForWorldId(DataCloud.instance.getString("string_pref_world")).name + " " + ConstantsGameplay.xmlStringToName(DataCloud.instance.getString("string_pref_track")) + " Spike");
 		}
 	}

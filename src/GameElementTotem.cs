@@ -19,8 +19,8 @@ public class GameElementTotem : GameElement
 		pCar.doHit(0.9f, 0.1f);
 		RalnoTec.instance.sound.playClip("elem_generic_thud");
 		
-		// Only keyboard-controlled cars are logged, so analytics reflect the player alone.
-		if (pCar.controlMode == CAR_CONTROL.KEYBOARD)
+		// Only the player's car is logged, so analytics reflect the player alone.
+		if (pCar.controlMode == CAR_CONTROL.PLAYER)
 		{
 			DataLogger.addGameAction("ran into a stopping obstacle", ConstantsGameplay.getDataForWorldId(DataCloud.instance.getString("string_pref_world")).name+" "+ConstantsGameplay.xmlStringToName(DataCloud.instance.getString("string_pref_track"))+" Totem");
 		}

@@ -189,7 +189,7 @@ public class Main : MonoBehaviour {
 			
 			_ui.openScreen("screen_transition", true);
 		} else {
-			WorldQueue worldQueue = ConstantsApp.getNextQueuedWorld();
+			WorldQueue worldQueue = ConstantsApp.getNextQueuedWorld(false);
 			Dictionary<string, WorldDefData> worldDict = RalnoTec.instance.getObject("object_world_dict") as Dictionary<string, WorldDefData>;
 			
 			WorldDefData worldData = worldDict[worldQueue.worldId];
@@ -811,7 +811,7 @@ public class Main : MonoBehaviour {
 		_isPaused = false;
 	}
 	
-	public static void unpause(PauseCases[] pPauseCases) {
+	public static void unpause(params PauseCases[] pPauseCases) {
 		RalnoTec.instance.dispatcher.dispatchEvent(WMEvent.EventWithKeysAndObjects("event_unpause", new object[] {"pauseCases", pPauseCases}));
 	}
 	

@@ -117,7 +117,7 @@ public class NativeBridge
 	
 	private static void _prepareAd(string pZoneId)
 	{
-		MoPubHelper.CreateBanner(pZoneId, MNMoPubAdPlacement.BottomCenter, WMUtils.isIPad() ? MNMoPubBannerType.Height90 : MNMoPubBannerType.Height50, _keywords, 0, 0, 0, 0);
+		MoPubHelper.CreateBanner(pZoneId, MNMoPubAdPlacement.BottomCenter, WMUtils.isIPad() ? MNMoPubBannerType.Size728x90 : MNMoPubBannerType.Size320x50, _keywords, 0, 0, 0, 0);
 	}
 	
 	private static void _prepareInterstitial(string pZoneId)

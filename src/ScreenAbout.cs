@@ -1,4 +1,4 @@
-using Cytera.DMOAnalytics;
+using Disney.DMOAnalytics;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

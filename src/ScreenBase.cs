@@ -22,7 +22,7 @@ public class ScreenBase : Element {
  * INITIALIZATION & DISPOSAL
  *****************************************************/
     //// Create a screen, build all attached elements //
-    public ScreenBase(Dictionary<String, Object> pDict) : base(pDict) {
+    public ScreenBase(Dictionary<String, object> pDict) : base(pDict) {
         // The "id" key must be present; WMScreenManager always sets it before constructing a
         // screen.
         _id = Convert.ToString(pDict["id"]);
@@ -85,7 +85,7 @@ public class ScreenBase : Element {
  * View & Action
  *****************************************************/
     /// DATA :: Setup all attached elements //
-    protected virtual void _buildScreen(Dictionary<String, Object> pDict) {}
+    protected virtual void _buildScreen(Dictionary<String, object> pDict) {}
 
     /// VIEWS :: Default event for viewport resizing //
     protected virtual void _onViewportResize() {}

@@ -604,7 +604,7 @@ public class ScreenEndGame : ScreenBase
 		{
 			WMPointer pointer = RalnoTec.instance.input.pointer;
 
-			if( pointer.phase == INPUT_PHASE.BEGAN )
+			if( pointer.phase == INPUT_PHASE.DOWN )
 			{
 				_tweenOutEndFanfare();
 			}

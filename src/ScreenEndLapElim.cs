@@ -91,7 +91,7 @@ public class ScreenEndLapElim : ScreenBase {
 			switch(pInput) {
 			case "input_mouse":
 				switch(pPhase) {
-				case INPUT_PHASE.END:
+				case INPUT_PHASE.UP:
 					_dispatchFlowEvent("flow_close_elim_message");
 					break;
 				}

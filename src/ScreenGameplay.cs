@@ -907,7 +907,7 @@ public class ScreenGameplay : ScreenBase
 			{
 			// Only the first unconsumed touch that begins inside the turn rect takes the turn
 			// role; other touches are ignored until that one ends.
-			case INPUT_PHASE.BEGAN:
+			case INPUT_PHASE.DOWN:
 				if (_turnRect.containsWMPoint(p.currentPos))
 				{
 					if (_turnTouchId == string.Empty)

@@ -44,7 +44,7 @@ public class ScreenSplash : ScreenBase {
   }
   
   protected override void _closeScreen() {
-    WMTweener tween = _tween.tween(_tray.renderable, 0.3f, WMTweener.tweenDict(
+    WMTweenDef tween = _tween.tween(_tray.renderable, 0.3f, WMTweener.tweenDict(
       "scaleX", 0f,
       "scaleY", 0f), true, "quad");
     

@@ -272,7 +272,7 @@ public class ScreenTutorial : ScreenBase
 								switch (pPhase)
 								{
 									case INPUT_PHASE.DOWN:
-										if (_tutorialQueue.goal == TUTORIAL_GOAL.TAP)
+										if (_tutorialQueue.goal == TUTORIAL_GOAL.CLICK)
 										{
 											_closeTutorial();
 										}

@@ -347,7 +347,7 @@ public class Track : Element {
 		if(pData.type == GAME_ELEMENT_TYPE.COIN) {
 			_numCoins++;
 		}
-		if(pData.type == GAME_ELEMENT_TYPE.STARBURST) {
+		if(pData.type == GAME_ELEMENT_TYPE.BOOST_PAD) {
 			_numBoosts++;
 		}
 		pGameElement.initPool(pData);

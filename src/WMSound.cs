@@ -74,7 +74,7 @@ public void deactivate(SoundActiveCases pSoundActiveCases)
     fadeOutMusic(0);
 }
 
-public bool activate(SoundActiveCases[] pSoundActiveCases)
+public bool activate(params SoundActiveCases[] pSoundActiveCases)
 {
     if (_object == null) return false;
     for (int i = 0; i < pSoundActiveCases.Length; i++)

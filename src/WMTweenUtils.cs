@@ -466,7 +466,7 @@ public class WMTweenUtils : MonoBehaviour
 	/// Duration is scaled by the magnitude: with pMagnitude 1 the steps take 0.08, 0.16, 0.16, 0.16
 	/// and 0.16s, swinging +10, -10, +5 and -5 degrees about the start.
 	/// </summary>
-	public static WMTweenDef jiggleRotation(Element pTarget, WMTweener pTweener, float pMagnitude, float pDuration, float pDelay = 0)
+	public static WMTweenDef jiggleRotation(Element pTarget, WMTweener pTweener, float pMagnitude = 0.5f, float pDuration = 0.2f, float pDelay = 0)
 	{
 		/*
 		 * Store the rotation

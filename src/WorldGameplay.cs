@@ -4,8 +4,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-using Cytera.DMOAnalytics;
-using SolterexMotion;
+using Disney.DMOAnalytics;
 
 using Random = UnityEngine.Random;
 

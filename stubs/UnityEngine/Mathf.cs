@@ -1,0 +1,32 @@
+// Stand-in for UnityEngine.Mathf (Unity semantics: Round rounds half to even).
+using System;
+
+namespace UnityEngine
+{
+	public static class Mathf
+	{
+		public const float PI = 3.14159274f;
+		public const float Infinity = float.PositiveInfinity;
+		public const float Deg2Rad = PI / 180f;
+		public const float Rad2Deg = 180f / PI;
+
+		public static float Abs(float f) { return Math.Abs(f); }
+		public static int Abs(int i) { return Math.Abs(i); }
+		public static float Acos(float f) { return (float)Math.Acos(f); }
+		public static float Atan(float f) { return (float)Math.Atan(f); }
+		public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
+		public static float Cos(float f) { return (float)Math.Cos(f); }
+		public static float Sin(float f) { return (float)Math.Sin(f); }
+		public static float Tan(float f) { return (float)Math.Tan(f); }
+		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
+		public static float Ceil(float f) { return (float)Math.Ceiling(f); }
+		public static float Floor(float f) { return (float)Math.Floor(f); }
+		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
+		public static float Round(float f) { return (float)Math.Round(f); }
+		public static float Clamp(float v, float min, float max) { return v < min ? min : (v > max ? max : v); }
+		public static int Clamp(int v, int min, int max) { return v < min ? min : (v > max ? max : v); }
+		public static float Max(float a, float b) { return a > b ? a : b; }
+		public static int Max(int a, int b) { return a > b ? a : b; }
+		public static float Min(float a, float b) { return a < b ? a : b; }
+	}
+}
