@@ -66,7 +66,7 @@ namespace UnityEngine
 		{
 			if (useGravity) velocity = velocity + Physics._gravity * dt;
 			Transform t = transform;
-			t.position = t.position + velocity * dt;
+			if (velocity != Vector3.zero) t.position = t.position + velocity * dt;
 			if (_spin != Vector3.zero) t.rotation = Quaternion.AngleAxis(_spin.magnitude * dt * Mathf.Rad2Deg, _spin) * t.rotation;
 		}
 	}

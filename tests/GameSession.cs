@@ -1,0 +1,42 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Xml;
+
+/// <summary>
+/// Runs the start (play/) as a child process, as a user runs it: typed commands in, printed lines
+/// out. One session keeps one save folder, so a second run loads what the first saved.
+/// </summary>
+public class GameSession
+{
+	public readonly string dataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+
+	/// <summary>Runs the game once with these commands (then quit) and returns what it printed.</summary>
+	public string run(params string[] pCommands)
+	{
+		ProcessStartInfo info = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Play.dll") + "\" --data \"" + dataPath + "\"");
+		info.RedirectStandardInput = true;
+		info.RedirectStandardOutput = true;
+		info.RedirectStandardError = true;
+		info.WorkingDirectory = AppContext.BaseDirectory;
+		using (Process process = Process.Start(info))
+		{
+			process.StandardInput.Write(string.Join("\n", pCommands) + "\nquit\n");
+			process.StandardInput.Close();
+			var error = process.StandardError.ReadToEndAsync();
+			string output = process.StandardOutput.ReadToEnd();
+			process.WaitForExit();
+			return output + error.Result;
+		}
+	}
+
+	/// <summary>The save file's value of one key (its value or id attribute), or null.</summary>
+	public string saved(string pKey)
+	{
+		XmlDocument doc = new XmlDocument();
+		doc.Load(Path.Combine(dataPath, "save_data.xml"));
+		XmlElement node = doc.SelectSingleNode("//" + pKey) as XmlElement;
+		if (node == null) { return null; }
+		return node.HasAttribute("value") ? node.GetAttribute("value") : node.GetAttribute("id");
+	}
+}
