@@ -77,8 +77,9 @@ namespace Play
 			uiCameraObject.transform.localPosition = new Vector3(0, 0, -10);
 			Camera uiCamera = uiCameraObject.AddComponent<Camera>();
 			uiCamera.orthographic = true;
-			// ConstantsApp.setDefaultView reads the view as half-sizes: 5 high, 6.67 wide at 4:3.
-			uiCamera.orthographicSize = 5;
+			// ConstantsApp.setDefaultView reads the view as half-sizes; the screens lay rows from
+			// -VIEW_H + 1.5 up to -VIEW_H + 13.8, so the half-height is 7.68 (50 px a unit at 768 px).
+			uiCamera.orthographicSize = 7.68f;
 			uiCamera.cullingMask = 1 << 8;
 			uiCamera.clearFlags = CameraClearFlags.Depth;
 

@@ -8,15 +8,9 @@ namespace UnityEngine
 
 		public Bounds(Vector3 pCenter, Vector3 pSize) { center = pCenter; extents = pSize * 0.5f; }
 
-		public Vector3 size { get { return extents * 2f; } set { extents = value * 0.5f; } }
+		public Vector3 size { get { return extents * 2f; } }
 		public Vector3 min { get { return center - extents; } }
 		public Vector3 max { get { return center + extents; } }
-
-		public bool Contains(Vector3 p)
-		{
-			Vector3 lo = min, hi = max;
-			return p.x >= lo.x && p.x <= hi.x && p.y >= lo.y && p.y <= hi.y && p.z >= lo.z && p.z <= hi.z;
-		}
 
 		public bool Intersects(Bounds o)
 		{
@@ -42,7 +36,5 @@ namespace UnityEngine
 		public Vector3 direction;
 
 		public Ray(Vector3 pOrigin, Vector3 pDirection) { origin = pOrigin; direction = pDirection.normalized; }
-
-		public Vector3 GetPoint(float pDistance) { return origin + direction * pDistance; }
 	}
 }

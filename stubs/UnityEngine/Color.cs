@@ -6,13 +6,10 @@ namespace UnityEngine
 		public float r, g, b, a;
 
 		public Color(float pR, float pG, float pB, float pA) { r = pR; g = pG; b = pB; a = pA; }
-		public Color(float pR, float pG, float pB) : this(pR, pG, pB, 1f) { }
 
 		public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
 		public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
 		public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
 		public static Color grey { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
-
-		public override string ToString() { return string.Format("RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a); }
 	}
 }

@@ -34,9 +34,9 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public int fingerId { get; set; }
-		public Vector2 position { get; set; }
-		public TouchPhase phase { get; set; }
+		public int fingerId { get; }
+		public Vector2 position { get; }
+		public TouchPhase phase { get; }
 	}
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }

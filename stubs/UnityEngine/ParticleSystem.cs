@@ -6,10 +6,9 @@ namespace UnityEngine
 		public float emissionRate = 10f;
 		public bool enableEmission = true;
 		public float startLifetime = 5f;
-		public bool isPlaying { get; private set; }
 
-		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
+		public void Play() { }
+		public void Stop() { }
 		public void Clear() { }
 		public void Emit(int count) { }
 	}

@@ -15,7 +15,7 @@ namespace UnityEngine
 		internal static List<Coroutine> _routines = new List<Coroutine>();
 		internal static List<Object> _doomed = new List<Object>();
 		internal static string[] _scenes = new string[0];
-		internal static int _pendingLevel = -1;
+		internal static int? _pendingLevel;
 		internal static AsyncOperation _async;
 		private static int _frame;
 		private static string _dataPath;
@@ -68,7 +68,7 @@ namespace UnityEngine
 					_async = null;
 				}
 			}
-			if (_pendingLevel != -1) _load();
+			if (_pendingLevel != null) _load();
 		}
 
 		/// <summary>Sends a message (e.g. "OnApplicationFocus", false) to every awake script on an active object.</summary>
@@ -92,8 +92,8 @@ namespace UnityEngine
 		// destroys every root object not kept by DontDestroyOnLoad, then sends OnLevelWasLoaded(index)
 		private static void _load()
 		{
-			int level = _pendingLevel;
-			_pendingLevel = -1;
+			int level = _pendingLevel.Value;
+			_pendingLevel = null;
 			if (level < 0) { Console.WriteLine("Level couldn't be loaded: it is not in the build list"); return; }
 			foreach (GameObject g in _objects.ToArray())
 				if (!g._destroyed && g.transform._parent == null && !g._keep) _destroy(g);

@@ -18,12 +18,7 @@ namespace UnityEngine
 			return new Quaternion(a.x * s, a.y * s, a.z * s, (float)Math.Cos(h));
 		}
 
-		public static Quaternion Euler(float pX, float pY, float pZ)
-		{
-			return AngleAxis(pY, Vector3.up) * AngleAxis(pX, Vector3.right) * AngleAxis(pZ, Vector3.forward);
-		}
-
-		public static Quaternion Euler(Vector3 pEuler) { return Euler(pEuler.x, pEuler.y, pEuler.z); }
+		public static Quaternion Euler(Vector3 e) { return AngleAxis(e.y, Vector3.up) * AngleAxis(e.x, Vector3.right) * AngleAxis(e.z, Vector3.forward); }
 
 		public Vector3 eulerAngles
 		{
@@ -48,7 +43,6 @@ namespace UnityEngine
 				}
 				return new Vector3(_wrap(ax * Mathf.Rad2Deg), _wrap(ay * Mathf.Rad2Deg), _wrap(az * Mathf.Rad2Deg));
 			}
-			set { this = Euler(value); }
 		}
 
 		private static float _wrap(float pDeg) { pDeg %= 360f; return pDeg < 0f ? pDeg + 360f : pDeg + 0f; }
@@ -101,7 +95,5 @@ namespace UnityEngine
 			Vector3 t = Vector3.Cross(u, v) * 2f;
 			return v + t * q.w + Vector3.Cross(u, t);
 		}
-
-		public override string ToString() { return string.Format("({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w); }
 	}
 }

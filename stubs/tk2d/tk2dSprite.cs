@@ -21,13 +21,12 @@ public class tk2dAnimatedSprite : tk2dSprite
 
 	public AnimationCompleteDelegate animationCompleteDelegate;
 	public string clipName = "";
-	public int frame;
 
 	// the stand-in holds no clip library
 	public int GetClipIdByName(string name) { return -1; }
 	public void Play(string name) { clipName = name; }
 	public void Stop() { clipName = ""; }
-	public void SetFrame(int currFrame) { frame = currFrame; }
+	public void SetFrame(int currFrame) { }
 }
 
 public class tk2dSpriteCollectionData : MonoBehaviour { }
