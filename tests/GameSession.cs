@@ -39,4 +39,16 @@ public class GameSession
 		if (node == null) { return null; }
 		return node.HasAttribute("value") ? node.GetAttribute("value") : node.GetAttribute("id");
 	}
+
+	/// <summary>Sets one key's value in the save file, as an earlier run would have saved it.</summary>
+	public void setSaved(string pKey, string pValue)
+	{
+		string path = Path.Combine(dataPath, "save_data.xml");
+		XmlDocument doc = new XmlDocument();
+		doc.Load(path);
+		XmlElement node = doc.SelectSingleNode("//" + pKey) as XmlElement;
+		if (node == null) { node = (XmlElement)doc.DocumentElement.AppendChild(doc.CreateElement(pKey)); }
+		node.SetAttribute("value", pValue);
+		doc.Save(path);
+	}
 }
