@@ -174,7 +174,7 @@ public class ConstantsApp
 	public static float STAGE_CENTER_X		{get{return STAGE_WIDTH * .5f;}}
 	public static float STAGE_CENTER_Y		{get{return STAGE_HEIGHT * .5f;}}
 	public static float TOTAL_FISTS_PER_WORLD	= 24;
-	public static int TOTAL_WORLDS	= 5;
+	public static int TOTAL_WORLDS	= 6;
 	public static readonly string BUNDLE_IDENTIFIER = "com.example.kartracer.goo";
 	public static readonly string BUNDLE_VERSION = "1.5";
 	/// <summary>

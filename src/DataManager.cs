@@ -470,6 +470,8 @@ public class DataManager
 
 		subNode = docElement.SelectSingleNode("bool_tut_race");
 		DataCloud.instance.setBool("bool_tut_race", (_loadValueFromXml(subNode, "true") == "true"));
+		subNode = docElement.SelectSingleNode("bool_tut_elim");
+		DataCloud.instance.setBool("bool_tut_elim", (_loadValueFromXml(subNode, "true") == "true"));
 		subNode = docElement.SelectSingleNode("bool_tut_coin");
 		DataCloud.instance.setBool("bool_tut_coin", (_loadValueFromXml(subNode, "true") == "true"));
 		subNode = docElement.SelectSingleNode("bool_tut_boost");

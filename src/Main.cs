@@ -908,6 +908,7 @@ public class Main : MonoBehaviour {
 		PlayerPrefs.SetString("bool_tut_edit_racer_cup", DataCloud.instance.getBool("bool_tut_edit_racer_cup") == true ? "true" : "false");
 		PlayerPrefs.SetString("bool_tut_edit_racer", DataCloud.instance.getBool("bool_tut_edit_racer") == true ? "true" : "false");
 		PlayerPrefs.SetString("bool_tut_race", DataCloud.instance.getBool("bool_tut_race") == true ? "true" : "false");
+		PlayerPrefs.SetString("bool_tut_elim", DataCloud.instance.getBool("bool_tut_elim") == true ? "true" : "false");
 		PlayerPrefs.SetString("bool_tut_coin", DataCloud.instance.getBool("bool_tut_coin") == true ? "true" : "false");
 		PlayerPrefs.SetString("bool_tut_boost", DataCloud.instance.getBool("bool_tut_boost") == true ? "true" : "false");
 		PlayerPrefs.SetString("bool_tut_missile", DataCloud.instance.getBool("bool_tut_missile") == true ? "true" : "false");
@@ -980,6 +981,7 @@ public class Main : MonoBehaviour {
 		_saveInXml(xmlDoc, rootNode, "bool_tut_edit_racer_cup", DataCloud.instance.getBool("bool_tut_edit_racer_cup") == true ? "true" : "false", "value");
 		_saveInXml(xmlDoc, rootNode, "bool_tut_edit_racer", DataCloud.instance.getBool("bool_tut_edit_racer") == true ? "true" : "false", "value");
 		_saveInXml(xmlDoc, rootNode, "bool_tut_race", DataCloud.instance.getBool("bool_tut_race") == true ? "true" : "false", "value");
+		_saveInXml(xmlDoc, rootNode, "bool_tut_elim", DataCloud.instance.getBool("bool_tut_elim") == true ? "true" : "false", "value");
 		_saveInXml(xmlDoc, rootNode, "bool_tut_coin", DataCloud.instance.getBool("bool_tut_coin") == true ? "true" : "false", "value");
 		_saveInXml(xmlDoc, rootNode, "bool_tut_boost", DataCloud.instance.getBool("bool_tut_boost") == true ? "true" : "false", "value");
 		_saveInXml(xmlDoc, rootNode, "bool_tut_missile", DataCloud.instance.getBool("bool_tut_missile") == true ? "true" : "false", "value");

@@ -74,7 +74,7 @@ public class TrackDefData : LockableDefData
 						// Applies only the change: a total of 10 with this track going from 2 to 3
 						// becomes 11.
 						int totalChallenge = DataCloud.instance.getInt("int_chal_fist_" + ConstantsGameplay.sceneToXmlString(_scene));
-						totalChallenge -= _fistsEarned;
+						totalChallenge -= System.Math.Max(_fistsEarned, 0);
 						totalChallenge += value;
 						DataCloud.instance.setInt("int_chal_fist_" + ConstantsGameplay.sceneToXmlString(_scene), totalChallenge);
 						break;
@@ -84,7 +84,7 @@ public class TrackDefData : LockableDefData
 					case RACE_TYPE.ELIM:
 					{
 						int totalRace = DataCloud.instance.getInt("int_race_fist_" + ConstantsGameplay.sceneToXmlString(_scene));
-						totalRace -= _fistsEarned;
+						totalRace -= System.Math.Max(_fistsEarned, 0);
 						totalRace += value;
 						DataCloud.instance.setInt("int_race_fist_" + ConstantsGameplay.sceneToXmlString(_scene), totalRace);
 						break;

@@ -235,8 +235,7 @@ public void update(float dt)
         {
             if (_music.volume >= _queuedVolumeIn)
             {
-                // Snaps the volume to the rate, which is the target times ten.
-                _music.volume = _fadeRate;
+                _music.volume = _queuedVolumeIn;
                 _fadeMusic = false;
                 _queuedMusic = string.Empty;
                 _queuedVolumeIn = 0;

@@ -1040,7 +1040,7 @@ public class WorldGameplay : World
 
             if (rBeat)
             {
-                RalnoTec.instance.setBool("bool_zone_beat_" + _xmlWorldData.id, true);
+                DataCloud.instance.setBool("bool_zone_beat_" + _xmlWorldData.id, true);
                 if (!rAllZone) { DataCloud.instance.setBool("bool_beat_zone", true); }
 
                 Dictionary<string, object> sEventData = new Dictionary<string, object>();
