@@ -7,24 +7,13 @@ public class ChallengeTests
 	/// <summary>Splash, then world 1's button: the edit-racer screen of world 1.</summary>
 	static readonly string[] _openWorld1 = { "frames 300", "tap 512 150", "frames 300", "tap 312 409", "frames 200" };
 
-	/// <summary>A save past the tutorial race and the edit-racer hints.</summary>
-	static GameSession _savePastTutorials()
-	{
-		GameSession session = new GameSession();
-		session.run("frames 1");
-		session.setSaved("bool_tut_gameplay", "false");
-		session.setSaved("bool_tut_edit_racer", "false");
-		session.setSaved("bool_tut_edit_racer_race", "false");
-		return session;
-	}
-
 	[Theory]
 	[InlineData("775 418", "id_challenge_1_1", true, "7", "TrophyBronze", "1")]	// coin: goals 7/8/9 of 10 coins
 	[InlineData("775 280", "id_challenge_1_3", true, "7", "TrophyBronze", "1")]	// boost: goals 7/8/9 of 10 pads
 	[InlineData("775 143", "id_challenge_1_5", false, "1", "TrophySilver", "2")]	// missile: goals 4/2/0 hits
 	public void challengeCountShowsOnHudAndEndScreenWithItsFists(string pTrack, string pId, bool pSteer, string pCount, string pTrophy, string pFists)
 	{
-		GameSession session = _savePastTutorials();
+		GameSession session = GameSession.returningPlayer("bool_tut_edit_racer", "bool_tut_edit_racer_race");
 		List<string> commands = new List<string>(_openWorld1) { "tap " + pTrack, "tap 320 63", "frames 400", "tap 512 178" };
 		// Lane changes (Left raises the lane) that pass 7 of the 10 coins or pads; straight on passes 4.
 		if (pSteer) commands.AddRange(new[] { "frames 270", "hold LeftArrow", "release LeftArrow", "frames 33", "hold RightArrow", "release RightArrow", "frames 58", "hold RightArrow", "release RightArrow", "frames 33", "hold LeftArrow", "release LeftArrow", "frames 48", "hold LeftArrow", "release LeftArrow", "frames 23", "hold RightArrow", "release RightArrow", "frames 93" });
@@ -40,7 +29,7 @@ public class ChallengeTests
 	[Fact]
 	public void grandPrixAddsEachRacesPointsAndEndsWithTheTrophyForTheTotal()
 	{
-		GameSession session = _savePastTutorials();
+		GameSession session = GameSession.returningPlayer("bool_tut_edit_racer", "bool_tut_edit_racer_race");
 		session.setSaved("bool_locked_id_cup_race", "false");
 		session.setSaved("bool_tut_edit_racer_cup", "false");
 		// Four swipes bring the cup to the world carousel; the first race shows the race card.
@@ -66,7 +55,7 @@ public class ChallengeTests
 	[Fact]
 	public void modeCardShowsOnTheFirstRaceOfTheModeOnly()
 	{
-		GameSession session = _savePastTutorials();
+		GameSession session = GameSession.returningPlayer("bool_tut_edit_racer", "bool_tut_edit_racer_race");
 		string[] commands = new List<string>(_openWorld1) { "tap 775 418", "tap 320 63", "frames 400", "show" }.ToArray();
 		Assert.Contains("COIN CHALLENGE!", session.run(commands));
 		Assert.Equal("false", session.saved("bool_tut_coin"));

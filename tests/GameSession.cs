@@ -14,20 +14,41 @@ public class GameSession
 	/// <summary>Runs the game once with these commands (then quit) and returns what it printed.</summary>
 	public string run(params string[] pCommands)
 	{
-		ProcessStartInfo info = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Play.dll") + "\" --data \"" + dataPath + "\"");
-		info.RedirectStandardInput = true;
-		info.RedirectStandardOutput = true;
-		info.RedirectStandardError = true;
-		info.WorkingDirectory = AppContext.BaseDirectory;
-		using (Process process = Process.Start(info))
+		using (Process process = _start(pCommands))
 		{
-			process.StandardInput.Write(string.Join("\n", pCommands) + "\nquit\n");
+			process.StandardInput.Write("quit\n");
 			process.StandardInput.Close();
 			var error = process.StandardError.ReadToEndAsync();
 			string output = process.StandardOutput.ReadToEnd();
 			process.WaitForExit();
 			return output + error.Result;
 		}
+	}
+
+	/// <summary>Runs the commands, then ends the game once it prints pWaitFor, with no quit (as the system kills an app).</summary>
+	public void runAndKill(string pWaitFor, params string[] pCommands)
+	{
+		using (Process process = _start(pCommands))
+		{
+			process.StandardError.ReadToEndAsync();
+			string line;
+			while ((line = process.StandardOutput.ReadLine()) != null && !line.Contains(pWaitFor)) { }
+			process.Kill();
+			process.WaitForExit();
+		}
+	}
+
+	Process _start(string[] pCommands)
+	{
+		ProcessStartInfo info = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Play.dll") + "\" --data \"" + dataPath + "\"");
+		info.RedirectStandardInput = true;
+		info.RedirectStandardOutput = true;
+		info.RedirectStandardError = true;
+		info.WorkingDirectory = AppContext.BaseDirectory;
+		Process process = Process.Start(info);
+		process.StandardInput.Write(string.Join("\n", pCommands) + "\n");
+		process.StandardInput.Flush();
+		return process;
 	}
 
 	/// <summary>The save file's value of one key (its value or id attribute), or null.</summary>
@@ -50,5 +71,22 @@ public class GameSession
 		if (node == null) { node = (XmlElement)doc.DocumentElement.AppendChild(doc.CreateElement(pKey)); }
 		node.SetAttribute("value", pValue);
 		doc.Save(path);
+	}
+
+	/// <summary>A save after one run, whose tutorial race is done and whose listed hints were already seen.</summary>
+	public static GameSession returningPlayer(params string[] pSeenHints)
+	{
+		GameSession session = new GameSession();
+		session.run("frames 1");
+		session.setSaved("bool_tut_gameplay", "false");
+		foreach (string hint in pSeenHints) { session.setSaved(hint, "false"); }
+		return session;
+	}
+
+	/// <summary>What each `show` printed for the UI camera, in order (index 1 is the first show).</summary>
+	public static string[] shows(string pOutput)
+	{
+		Xunit.Assert.DoesNotContain("Exception", pOutput);
+		return pOutput.Split("camera UICamera");
 	}
 }

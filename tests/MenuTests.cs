@@ -2,28 +2,11 @@ using Xunit;
 
 public class MenuTests
 {
-	/// <summary>A save whose tutorial race is done and whose listed hints were already seen.</summary>
-	private static GameSession _returningPlayer(params string[] pSeenHints)
-	{
-		GameSession session = new GameSession();
-		session.run("frames 1");
-		session.setSaved("bool_tut_gameplay", "false");
-		foreach (string hint in pSeenHints) { session.setSaved(hint, "false"); }
-		return session;
-	}
-
-	/// <summary>What each `show` printed for the UI camera, in order (index 1 is the first show).</summary>
-	private static string[] _shows(string pOutput)
-	{
-		Assert.DoesNotContain("Exception", pOutput);
-		return pOutput.Split("camera UICamera");
-	}
-
 	[Fact]
 	public void returningPlayerTapsSplashIntoWorldSelect()
 	{
-		GameSession session = _returningPlayer();
-		string[] shows = _shows(session.run("frames 300", "show", "tap 512 150", "frames 300", "show"));
+		GameSession session = GameSession.returningPlayer();
+		string[] shows = GameSession.shows(session.run("frames 300", "show", "tap 512 150", "frames 300", "show"));
 		Assert.Contains("text \"Tap to Play\" at 512,150", shows[1]);
 		Assert.Contains("Loading Scene: \"garage\"", shows[1]);
 		Assert.Contains("sprite SelectWorld", shows[2]);
@@ -34,9 +17,9 @@ public class MenuTests
 	[Fact]
 	public void dragSpinsWorldsAndTapsOpenRaceSetUp()
 	{
-		GameSession session = _returningPlayer("bool_tut_edit_racer", "bool_tut_edit_racer_race", "bool_tut_edit_racer_cup");
+		GameSession session = GameSession.returningPlayer("bool_tut_edit_racer", "bool_tut_edit_racer_race", "bool_tut_edit_racer_cup");
 		// drag right: the cup tray comes round to the front; tap it, go back (84,202), tap Danville
-		string[] shows = _shows(session.run("frames 300", "tap 512 150", "frames 300", "drag 400 300 800 300", "show",
+		string[] shows = GameSession.shows(session.run("frames 300", "tap 512 150", "frames 300", "drag 400 300 800 300", "show",
 			"tap 312 409", "frames 60", "show", "tap 84 202", "frames 60", "tap 312 409", "frames 60", "show"));
 		Assert.Contains("sprite UICupIcon at 312,409", shows[1]);
 		Assert.Contains("sprite UIDansvilleIcon at 562,409", shows[1]);
@@ -50,11 +33,11 @@ public class MenuTests
 	[Fact]
 	public void setUpRaceSelectsTrackShowsLockAndGoStartsIt()
 	{
-		GameSession session = _returningPlayer("bool_tut_edit_racer", "bool_tut_edit_racer_race");
+		GameSession session = GameSession.returningPlayer("bool_tut_edit_racer", "bool_tut_edit_racer_race");
 		// Danville, then Coin Challenge (775,418), the locked Xtreem one (913,418), a tap to close, GO
 		string output = session.run("frames 300", "tap 512 150", "frames 300", "tap 312 409", "frames 120",
 			"tap 775 418", "show", "tap 913 418", "show", "tap 512 384", "tap 320 70", "frames 300", "show");
-		string[] shows = _shows(output);
+		string[] shows = GameSession.shows(output);
 		Assert.Contains("text \"Coin Challenge\"", shows[1]);
 		Assert.Contains("Unlock by earning Bronze or better on Danville's Coin Challenge.", shows[2]);
 		Assert.Contains("Loading Scene: \"danville_challenge\"", shows[2]);

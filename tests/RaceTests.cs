@@ -4,23 +4,6 @@ using Xunit;
 
 public class RaceTests
 {
-	/// <summary>A save whose tutorial race is done and whose listed hints were already seen.</summary>
-	private static GameSession _returningPlayer(params string[] pSeenHints)
-	{
-		GameSession session = new GameSession();
-		session.run("frames 1");
-		session.setSaved("bool_tut_gameplay", "false");
-		foreach (string hint in pSeenHints) { session.setSaved(hint, "false"); }
-		return session;
-	}
-
-	/// <summary>What each `show` printed for the UI camera, in order (index 1 is the first show).</summary>
-	private static string[] _shows(string pOutput)
-	{
-		Assert.DoesNotContain("Exception", pOutput);
-		return pOutput.Split("camera UICamera");
-	}
-
 	/// <summary>Splash, world 1 (312,409), the race track (775,556), GO (320,63).</summary>
 	private static readonly string[] _toRace = { "frames 300", "tap 512 150", "frames 300", "tap 312 409", "frames 60", "tap 775 556", "tap 320 63" };
 
@@ -29,7 +12,7 @@ public class RaceTests
 	{
 		GameSession session = new GameSession();
 		// each card waits 2 s; then: tap, swipe up, jump (Space), item (Z), tap
-		string[] shows = _shows(session.run("frames 300", "tap 512 150", "frames 130", "show", "frames 470", "show",
+		string[] shows = GameSession.shows(session.run("frames 300", "tap 512 150", "frames 130", "show", "frames 470", "show",
 			"tap 512 178", "frames 150", "show", "drag 512 300 512 500", "frames 150", "show", "key Space", "frames 150", "show",
 			"key Z", "frames 150", "show", "tap 512 178", "frames 900", "show"));
 		Assert.Contains("sprite UICountdown3", shows[1]);
@@ -40,7 +23,7 @@ public class RaceTests
 		Assert.Contains("GREAT JOB!", shows[6]);
 		Assert.Contains("sprite SelectWorld", shows[7]);
 		Assert.Equal("false", session.saved("bool_tut_gameplay"));
-		shows = _shows(session.run("frames 300", "show", "tap 512 150", "frames 300", "show"));
+		shows = GameSession.shows(session.run("frames 300", "show", "tap 512 150", "frames 300", "show"));
 		Assert.Contains("Tap to Play", shows[1]);
 		Assert.Contains("sprite SelectWorld", shows[2]);
 	}
@@ -48,9 +31,9 @@ public class RaceTests
 	[Fact]
 	public void exhibitionBehindSplashFinishesIntoWorldSelect()
 	{
-		GameSession session = _returningPlayer();
+		GameSession session = GameSession.returningPlayer();
 		// no tap: the AI cars cross the finish and the game moves on
-		string[] shows = _shows(session.run("frames 300", "show", "frames 1200", "show"));
+		string[] shows = GameSession.shows(session.run("frames 300", "show", "frames 1200", "show"));
 		Assert.Contains("text \"Tap to Play\"", shows[1]);
 		Assert.Contains("sprite SelectWorld", shows[2]);
 	}
@@ -58,8 +41,8 @@ public class RaceTests
 	[Fact]
 	public void raceShowsPlaceAndEndScreenPaysFistsAndCoins()
 	{
-		GameSession session = _returningPlayer("bool_tut_edit_racer", "bool_tut_edit_racer_race", "bool_tut_race");
-		string[] shows = _shows(session.run(_toRace.Concat(new[] { "frames 600", "show", "frames 900", "show" }).ToArray()));
+		GameSession session = GameSession.returningPlayer("bool_tut_edit_racer", "bool_tut_edit_racer_race", "bool_tut_race");
+		string[] shows = GameSession.shows(session.run(_toRace.Concat(new[] { "frames 600", "show", "frames 900", "show" }).ToArray()));
 		Assert.Matches("text \"[123](st|nd|rd)\" at 300,713", shows[1]);
 		int place = int.Parse(Regex.Match(shows[2], "sprite ([123])\\w\\w at 749,478").Groups[1].Value);
 		Assert.Contains("sprite Trophy" + new[] { "Gold", "Silver", "Bronze" }[place - 1] + "Place", shows[2]);
@@ -72,9 +55,9 @@ public class RaceTests
 	[Fact]
 	public void raceResultsKeptAndWorld2UnlocksWithoutRestart()
 	{
-		GameSession session = _returningPlayer("bool_tut_edit_racer", "bool_tut_edit_racer_race", "bool_tut_race");
+		GameSession session = GameSession.returningPlayer("bool_tut_edit_racer", "bool_tut_edit_racer_race", "bool_tut_race");
 		// after the end screen: X (882,214), confirm (403,340), back to world select (84,202)
-		string[] shows = _shows(session.run(_toRace.Concat(new[] { "frames 1500", "tap 882 214", "tap 403 340", "frames 300", "show", "tap 84 202", "frames 200", "show" }).ToArray()));
+		string[] shows = GameSession.shows(session.run(_toRace.Concat(new[] { "frames 1500", "tap 882 214", "tap 403 340", "frames 300", "show", "tap 84 202", "frames 200", "show" }).ToArray()));
 		Assert.Matches("sprite Trophy(Gold|Silver|Bronze) at 743,528", shows[1]);
 		Assert.Contains("sprite UIGFIcon at 562,409", shows[2]);
 		Assert.Equal("false", session.saved("bool_locked_id_world_2"));

@@ -6,10 +6,6 @@ public class RacerTests
 	/// <summary>A returning player's save with these coins, run from the splash to Danville's race set-up.</summary>
 	private static string _runFromRaceSetUp(GameSession pSession, string pCoins, params string[] pCommands)
 	{
-		pSession.run("frames 1");
-		pSession.setSaved("bool_tut_gameplay", "false");
-		pSession.setSaved("bool_tut_edit_racer", "false");
-		pSession.setSaved("bool_tut_edit_racer_race", "false");
 		pSession.setSaved("int_total_coins", pCoins);
 		string output = pSession.run(new[] { "frames 300", "tap 512 150", "frames 300", "tap 312 409", "frames 300" }.Concat(pCommands).ToArray());
 		Assert.DoesNotContain("Exception", output);
@@ -19,7 +15,7 @@ public class RacerTests
 	[Fact]
 	public void choosingRacerKartAndPerksKeepsTheChoice()
 	{
-		GameSession session = new GameSession();
+		GameSession session = GameSession.returningPlayer("bool_tut_edit_racer", "bool_tut_edit_racer_race");
 		// racer (75,688): page right and back, locked Lord Hater, Sumo; kart (200,688): Golf Cart;
 		// perks (325,688): Boost +1 twice (the second is refused), Jump +1; back is at 84,252
 		string[] shows = _runFromRaceSetUp(session, "0", "tap 75 688", "frames 90", "tap 954 78", "show", "tap 854 78",
@@ -40,7 +36,7 @@ public class RacerTests
 	[Fact]
 	public void lockedKartIsBoughtWithEnoughCoinsOnly()
 	{
-		GameSession session = new GameSession();
+		GameSession session = GameSession.returningPlayer("bool_tut_edit_racer", "bool_tut_edit_racer_race");
 		// kart screen: Humvee (1,500) at 824,440 is bought at 534,500; Tank (3,000) at 824,326 is refused at 534,386
 		string[] shows = _runFromRaceSetUp(session, "2000", "tap 200 688", "frames 90", "tap 824 440", "show", "tap 534 500", "frames 60", "show",
 			"tap 300 300", "tap 824 326", "tap 534 386", "show").Split("camera UICamera");

@@ -1,6 +1,3 @@
-using System;
-using System.Diagnostics;
-using System.IO;
 using Xunit;
 
 public class SettingsTests
@@ -8,7 +5,7 @@ public class SettingsTests
 	[Fact]
 	public void optionsButtonsMuteAndUnmuteAndSave()
 	{
-		GameSession session = _returningPlayer();
+		GameSession session = GameSession.returningPlayer();
 		// splash > world select > options (72,563): mute sound and music, then unmute sound
 		string output = session.run("frames 300", "tap 512 150", "frames 600", "tap 72 563", "frames 60", "tap 343 359", "tap 493 359", "show", "tap 343 359", "show");
 		string[] shows = output.Split("camera Main Camera");
@@ -22,7 +19,7 @@ public class SettingsTests
 	[Fact]
 	public void aboutLinksStayBehindGateAndTapOrEscapeCloses()
 	{
-		GameSession session = _returningPlayer();
+		GameSession session = GameSession.returningPlayer();
 		// About (72,433), its privacy link (202,217), a tap beside the links; About again, Escape
 		string output = session.run("frames 300", "tap 512 150", "frames 600", "tap 72 433", "frames 60", "tap 202 217", "show", "tap 512 620", "show", "tap 72 433", "frames 60", "show", "key Escape", "show");
 		string[] shows = output.Split("camera Main Camera");
@@ -44,7 +41,7 @@ public class SettingsTests
 		Assert.True(int.Parse(played) > 0);
 		session.setSaved("bool_tut_gameplay", "false");
 		// mute sound in options, lose focus, then the system ends the app without a quit
-		_runAndKill(session, "camera UICamera", "frames 300", "tap 512 150", "frames 600", "tap 72 563", "frames 60", "tap 343 359", "focus off", "show");
+		session.runAndKill("camera UICamera", "frames 300", "tap 512 150", "frames 600", "tap 72 563", "frames 60", "tap 343 359", "focus off", "show");
 		Assert.Equal("true", session.saved("bool_sound_off"));
 		Assert.Equal(played, session.saved("int_time_played"));
 	}
@@ -52,7 +49,7 @@ public class SettingsTests
 	[Fact]
 	public void nextRunLoadsSavedOptionsAndChoice()
 	{
-		GameSession session = _returningPlayer();
+		GameSession session = GameSession.returningPlayer();
 		session.setSaved("bool_tut_edit_racer", "false");
 		session.setSaved("bool_tut_edit_racer_race", "false");
 		// mute music and close options (662,359); world 1 > character > Sumo > back
@@ -60,31 +57,5 @@ public class SettingsTests
 		string output = session.run("frames 300", "tap 512 150", "frames 600", "tap 72 563", "frames 60", "show", "tap 662 359", "tap 312 409", "frames 300", "show");
 		Assert.Contains("sprite MusicOff at 493,359", output);
 		Assert.Contains("sprite Sumo at 75,688", output);
-	}
-
-	/// <summary>A save that has seen the tutorial race: the splash tap leads to world select.</summary>
-	static GameSession _returningPlayer()
-	{
-		GameSession session = new GameSession();
-		session.run("frames 60");
-		session.setSaved("bool_tut_gameplay", "false");
-		return session;
-	}
-
-	/// <summary>Runs the game until a line holding pWaitFor is printed, then kills it with no quit.</summary>
-	static void _runAndKill(GameSession pSession, string pWaitFor, params string[] pCommands)
-	{
-		ProcessStartInfo info = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Play.dll") + "\" --data \"" + pSession.dataPath + "\"");
-		info.RedirectStandardInput = true;
-		info.RedirectStandardOutput = true;
-		using (Process process = Process.Start(info))
-		{
-			process.StandardInput.Write(string.Join("\n", pCommands) + "\n");
-			process.StandardInput.Flush();
-			string line;
-			while ((line = process.StandardOutput.ReadLine()) != null && !line.Contains(pWaitFor)) { }
-			process.Kill();
-			process.WaitForExit();
-		}
 	}
 }

@@ -11,9 +11,7 @@ public class SlipTests
 	/// <summary>A save with the tutorials seen and these keys set, that boots to "Tap to Play".</summary>
 	static GameSession seenSave(params string[] pKeys)
 	{
-		GameSession s = new GameSession();
-		s.run("frames 1");
-		foreach (string key in new[] { "bool_tut_gameplay", "bool_tut_edit_racer", "bool_tut_edit_racer_race", "bool_tut_edit_racer_cup", "bool_tut_race" }) { s.setSaved(key, "false"); }
+		GameSession s = GameSession.returningPlayer("bool_tut_edit_racer", "bool_tut_edit_racer_race", "bool_tut_edit_racer_cup", "bool_tut_race");
 		for (int i = 0; i < pKeys.Length; i += 2) { s.setSaved(pKeys[i], pKeys[i + 1]); }
 		return s;
 	}
