@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Asks whether to run the race again. Yes closes this popup and the gameplay menu and queues the
-/// race just run in front of any races still queued.
+/// race just run in front of any races still queued. ScreenConfirmSkipTut shares its layout.
 /// </summary>
 public class ScreenConfirmRetry : ScreenBase
 {
@@ -12,6 +12,11 @@ public class ScreenConfirmRetry : ScreenBase
 	private ButtonBase _yesButton;
 
 	private ButtonBase _noButton;
+
+	/// <summary>The header prefab's name and the flow that closes this popup.</summary>
+	protected virtual string _header { get { return "Retry"; } }
+
+	protected virtual string _closeFlow { get { return "flow_close_confirm_retry"; } }
 
 	public ScreenConfirmRetry(Dictionary<string, object> pDict)
 		: base(pDict)
@@ -32,7 +37,7 @@ public class ScreenConfirmRetry : ScreenBase
 	{
 		_tray = addElement(new Element(WMUtils.dictionaryFromStringsandValues("id", "tray", "scaleX", 0.1f, "scaleY", 0.1f, "scaleZ", 1.25f)));
 		_tray.addElement(new Element(WMUtils.dictionaryFromStringsandValues("asset", "Prefabs/UI/pause/UINarrowPanel", "scale", 0.85f)));
-		_tray.addElement(new Element(WMUtils.dictionaryFromStringsandValues("asset", "Prefabs/UI/fonts/headers/Retry", "z", -0.25f)));
+		_tray.addElement(new Element(WMUtils.dictionaryFromStringsandValues("asset", "Prefabs/UI/fonts/headers/" + _header, "z", -0.25f)));
 		_yesButton = (_tray.addElement(new ButtonBase(_tween, WMUtils.dictionaryFromStringsandValues("asset", "Prefabs/UI/XD_buttons/UIButtonSmallGL", "x", -1.75f, "y", 0.7f, "z", -1f))) as ButtonBase);
 		_yesButton.addElement(new SpriteElement(WMUtils.dictionaryFromStringsandValues("asset", "Prefabs/UI/sprites/functions/Sprite", "sprite", "Check", "z", -0.25f)));
 		_yesButton.addElement(new SpriteElement(WMUtils.dictionaryFromStringsandValues("asset", "Prefabs/UI/sprites/misc/Sprite", "sprite", "ButtonBG", "z", -0.25f, "rotZ", 45f, "order", -1, "scaleX", -1)));
@@ -61,7 +66,7 @@ public class ScreenConfirmRetry : ScreenBase
 		switch (_state)
 		{
 		case SCREEN_STATE.OPEN:
-			_dispatchFlowEvent("flow_close_confirm_retry");
+			_dispatchFlowEvent(_closeFlow);
 			break;
 		}
 	}
@@ -71,23 +76,28 @@ public class ScreenConfirmRetry : ScreenBase
 		switch (_state)
 		{
 		case SCREEN_STATE.OPEN:
-			_dispatchFlowEvent("flow_close_confirm_retry");
+			_dispatchFlowEvent(_closeFlow);
 			// Opened from an end screen there is no menu; the close then only clears its pause.
 			_dispatchFlowEvent("flow_close_gameplay_menu");
-			// The race goes in front, so a cup keeps the races it still has queued after it.
-			List<WorldQueue> rest = new List<WorldQueue>();
-			while (ConstantsApp.worldQueueLength() > 0)
-			{
-				rest.Add(ConstantsApp.getNextQueuedWorld(true));
-			}
-			ConstantsApp.addWorldToQueue(RalnoTec.instance.getString("string_que_world"), RalnoTec.instance.getString("string_que_track"));
-			foreach (WorldQueue queued in rest)
-			{
-				ConstantsApp.addWorldToQueue(queued.worldId, queued.levelId);
-			}
-			_dispatchFlowEvent("flow_open_start_race");
+			_onYes();
 			break;
 		}
+	}
+
+	protected virtual void _onYes()
+	{
+		// The race goes in front, so a cup keeps the races it still has queued after it.
+		List<WorldQueue> rest = new List<WorldQueue>();
+		while (ConstantsApp.worldQueueLength() > 0)
+		{
+			rest.Add(ConstantsApp.getNextQueuedWorld(true));
+		}
+		ConstantsApp.addWorldToQueue(RalnoTec.instance.getString("string_que_world"), RalnoTec.instance.getString("string_que_track"));
+		foreach (WorldQueue queued in rest)
+		{
+			ConstantsApp.addWorldToQueue(queued.worldId, queued.levelId);
+		}
+		_dispatchFlowEvent("flow_open_start_race");
 	}
 
 	private void _onEventInput(string pInput, INPUT_PHASE pPhase, WMPointer pPointer)

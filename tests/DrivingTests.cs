@@ -47,4 +47,15 @@ public class DrivingTests
 		Assert.Contains("sprite Boost1 at 93,698", shows[2]);
 		Assert.Contains("sprite GO at", shows[3]);
 	}
+
+	[Fact]
+	public void pauseMenuQuitInTheTutorialSkipsItToWorldSelect()
+	{
+		GameSession session = new GameSession();
+		// a new save's tutorial race: the pause button (949,693), quit (324,303) and the tick (403,340)
+		string[] shows = GameSession.shows(session.run("frames 300", "tap 512 150", "frames 600", "tap 949 693", "tap 324 303", "show", "tap 403 340", "frames 600", "show"));
+		Assert.Contains("sprite SkipTutorial", shows[1]);
+		Assert.Contains("sprite SelectWorld", shows[2]);
+		Assert.Equal("false", session.saved("bool_tut_gameplay"));
+	}
 }
