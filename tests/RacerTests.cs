@@ -3,13 +3,11 @@ using Xunit;
 
 public class RacerTests
 {
-	/// <summary>A returning player's save with these coins, run from the splash to Danville's race set-up.</summary>
-	private static string _runFromRaceSetUp(GameSession pSession, string pCoins, params string[] pCommands)
+	/// <summary>The save given these coins, run from the splash to Danville's race set-up: what each show printed.</summary>
+	private static string[] _runFromRaceSetUp(GameSession pSession, string pCoins, params string[] pCommands)
 	{
 		pSession.setSaved("int_total_coins", pCoins);
-		string output = pSession.run(new[] { "frames 300", "tap 512 150", "frames 300", "tap 312 409", "frames 300" }.Concat(pCommands).ToArray());
-		Assert.DoesNotContain("Exception", output);
-		return output;
+		return GameSession.shows(pSession.run(new[] { "frames 300", "tap 512 150", "frames 300", "tap 312 409", "frames 300" }.Concat(pCommands).ToArray()));
 	}
 
 	[Fact]
@@ -21,7 +19,7 @@ public class RacerTests
 		string[] shows = _runFromRaceSetUp(session, "0", "tap 75 688", "frames 90", "tap 954 78", "show", "tap 854 78",
 			"tap 824 326", "show", "tap 300 300", "tap 939 556", "tap 84 252", "frames 60",
 			"tap 200 688", "frames 90", "tap 824 556", "tap 84 252", "frames 60",
-			"tap 325 688", "frames 90", "tap 824 556", "tap 824 556", "tap 709 440", "show", "tap 84 252", "frames 60", "show").Split("camera UICamera");
+			"tap 325 688", "frames 90", "tap 824 556", "tap 824 556", "tap 709 440", "show", "tap 84 252", "frames 60", "show");
 		Assert.Contains("sprite Steve at 709,556", shows[1]);
 		Assert.Contains("text \"Unlock by earning Bronze on all Eliminations.\"", shows[2]);
 		Assert.Contains("text \"Speed 2\\nAcceleration 5\\nJump 3 +1\\nBoost 2 +1\"", shows[3]);
@@ -39,7 +37,7 @@ public class RacerTests
 		GameSession session = GameSession.returningPlayer("bool_tut_edit_racer", "bool_tut_edit_racer_race");
 		// kart screen: Humvee (1,500) at 824,440 is bought at 534,500; Tank (3,000) at 824,326 is refused at 534,386
 		string[] shows = _runFromRaceSetUp(session, "2000", "tap 200 688", "frames 90", "tap 824 440", "show", "tap 534 500", "frames 60", "show",
-			"tap 300 300", "tap 824 326", "tap 534 386", "show").Split("camera UICamera");
+			"tap 300 300", "tap 824 326", "tap 534 386", "show");
 		Assert.Contains("text \"This costs 1,500 coins.\"", shows[1]);
 		Assert.Contains("text \"2,000\"", shows[1]);
 		Assert.Contains("text \"500\"", shows[2]);
