@@ -11,10 +11,10 @@ public class RaceTests
 	public void firstRunTutorialCardsThenFinishGoesToWorldSelect()
 	{
 		GameSession session = new GameSession();
-		// each card waits 2 s; then: tap, swipe up, jump (Space), item (Z), tap
+		// each card waits 2 s; then: tap, swipe down, jump (Space), item button (88,87), tap
 		string[] shows = GameSession.shows(session.run("frames 300", "tap 512 150", "frames 130", "show", "frames 470", "show",
-			"tap 512 178", "frames 150", "show", "drag 512 300 512 500", "frames 150", "show", "key Space", "frames 150", "show",
-			"key Z", "frames 150", "show", "tap 512 178", "frames 900", "show"));
+			"tap 512 178", "frames 150", "show", "drag 512 500 512 300", "frames 150", "show", "key Space", "frames 150", "show",
+			"tap 88 87", "frames 150", "show", "tap 512 178", "frames 900", "show"));
 		Assert.Contains("sprite UICountdown3", shows[1]);
 		Assert.Contains("Let's begin the tutorial.", shows[2]);
 		Assert.Contains("Swipe up to steer left", shows[3]);
