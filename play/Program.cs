@@ -146,13 +146,14 @@ namespace Play
 			for (int i = 0; i < pCount && !PlayerLoop.hasQuit; i++) PlayerLoop.RunFrame();
 		}
 
-		/// <summary>Per enabled camera: the sprites and text meshes on its layers that fall on the screen.</summary>
+		/// <summary>Per enabled camera: the sprites and text meshes on its layers that fall on the screen; a perspective camera also gives its world position.</summary>
 		static void _show()
 		{
 			foreach (Camera camera in UnityEngine.Object.FindObjectsOfType<Camera>())
 			{
 				if (!camera.enabled || !camera.gameObject.activeInHierarchy) continue;
-				Console.WriteLine("camera " + camera.name + (camera.orthographic ? " (orthographic)" : " (perspective)"));
+				Vector3 at = camera.transform.position;
+				Console.WriteLine("camera " + camera.name + (camera.orthographic ? " (orthographic)" : FormattableString.Invariant($" (perspective) at {at.x:0.00},{at.y:0.00},{at.z:0.00}")));
 				List<Tuple<int, int, string>> seen = new List<Tuple<int, int, string>>();
 				foreach (tk2dBaseSprite sprite in UnityEngine.Object.FindObjectsOfType<tk2dBaseSprite>())
 					_see(camera, sprite, "sprite " + sprite.spriteName, seen);

@@ -20,6 +20,7 @@ public class CarCamera : MonoBehaviour
         _camera = GetComponent<Camera>();
 
         resetCamera();
+        StartCoroutine(cameraControl());
 	}
 
     /// <summary>
@@ -179,10 +180,6 @@ public class CarCamera : MonoBehaviour
         _camera.transform.localPosition += pShake;
     }
 
-    /// <summary>
-    /// Calling this again starts another cameraControl loop, so every held key then counts once
-    /// more per frame.
-    /// </summary>
     public void resetCamera()
     {
         cameraVector.x = -6f;
@@ -192,8 +189,6 @@ public class CarCamera : MonoBehaviour
         cameraOffset.y = 1.0f;
         cameraOffset.z = -3.0f;
         distance = 7.0f;
-
-        StartCoroutine(cameraControl());
 
         // This runs after distance is reset, so screens that are not 16:9 keep 8.5.
         if (!WMUtils.isAspect16x9())

@@ -49,6 +49,19 @@ public class DrivingTests
 	}
 
 	[Fact]
+	public void cameraKeysNudgeOncePerFrameAndQuotePinsTheCameraAlsoAfterRetry()
+	{
+		// Boost challenge 1, under way: Keypad7 held 10 frames adds 1 to cameraVector.x; Quote pins the camera at cameraVector
+		// and Quote again lets it follow; Retry (Escape, 437,303, tick 403,340) resets the values.
+		string[] shows = _shows("775 280", "frames 200", "hold Keypad7", "frames 9", "release Keypad7", "key Quote", "show",
+			"frames 30", "show", "key Quote", "show", "key Escape", "tap 437 303", "tap 403 340", "frames 200", "key Quote", "show", "frames 30", "show");
+		// each show's camera line ends the chunk before its UI camera's
+		string[] at = shows.Take(5).Select(s => Regex.Match(s, "\\(perspective\\) at (\\S+)").Groups[1].Value).ToArray();
+		Assert.Equal(new[] { "-5.00,2.80,1.00", "-5.00,2.80,1.00", "-6.00,2.80,1.00", "-6.00,2.80,1.00" }, new[] { at[0], at[1], at[3], at[4] });
+		Assert.NotEqual(at[1], at[2]);
+	}
+
+	[Fact]
 	public void pauseMenuQuitInTheTutorialSkipsItToWorldSelect()
 	{
 		GameSession session = new GameSession();
