@@ -1117,13 +1117,14 @@ public class Car : Element
                 {
                     case AI_GOAL.TURNL:
                         aLane++;
+                        _setGoalComplete();
                         break;
                     case AI_GOAL.TURNR:
                         aLane--;
+                        _setGoalComplete();
                         break;
                 }
                 aLane = Mathf.Clamp(aLane, -1, 1);
-                _setGoalComplete();
                 break;
         }
 

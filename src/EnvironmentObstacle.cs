@@ -13,7 +13,7 @@ public class EnvironmentObstacle : MonoBehaviour
     public float bounceHeight = 1.5f;
     public int spinNumber = 1;
 
-    private List<Car> _hitList;
+    private List<Car> _hitList = new List<Car>();
     private Car[] _allCars;
 
     void Start()
@@ -24,13 +24,12 @@ public class EnvironmentObstacle : MonoBehaviour
 
     void OnDisable()
     {
-        _hitList = null;
+        _hitList.Clear();
         _allCars = null;
     }
 
     /// <summary>
-    /// Call this before reuse, because _hitList is created only in Start and set to null in
-    /// OnDisable.
+    /// Call this before reuse, so each car can be hit again.
     /// </summary>
     public void reset()
     {

@@ -11,9 +11,12 @@ public class Script : MonoBehaviour
 
 	void Start()
     {
-        RalnoTec.instance.dispatcher.addEventListener("event_fire_trigger", _onEventFireTrigger);
-        
         _init();
+    }
+
+    void OnEnable()
+    {
+        RalnoTec.instance.dispatcher.addEventListener("event_fire_trigger", _onEventFireTrigger);
     }
 
     void OnDisable()

@@ -62,10 +62,7 @@ public class ScriptTrigger : MonoBehaviour
             {
                 for (int i = 0; i < _allCars.Length; i++)
                 {
-                    // When car 0 is primary it passes this test on every contact of any collider.
-                    // One contact can then call _triggerEvent more than once, because _fired is
-                    // not checked inside the loop.
-                    if ((!_allCars[i].primary && _allCars[i].elementCollider == pCollider) || _allCars[i].primary)
+                    if (_allCars[i].elementCollider == pCollider)
                     {
                         _triggerEvent();
                     }

@@ -143,11 +143,11 @@ public class TileData {
     /// removes all children and child data, effectively resetting me to exactly how I was created
     /// </summary>
     public void cleanAttachments() {
-        // Elements are disposed but left in the list, and attached tiles are only unlinked, not
-        // disposed; the tiles themselves stay in TrackData.
+        // Attached tiles are only unlinked, not disposed; the tiles themselves stay in TrackData.
         foreach(GameElementData data in _elements) {
             data.dispose();
         }
+        _elements.Clear();
         foreach(AttachNode data in _nodes) {
             data.attached = null;
         }
@@ -182,11 +182,11 @@ public class TileData {
     /// A <see cref="GameElementData"/>
     /// </param>
     public void removeElement(GameElementData pElem) {
-        // Disposes matching entries but keeps them in the list, so the element is still counted
-        // and still saved by getSaveString.
         for(int i = 0; i < _elements.Count; i++) {
             if(pElem == _elements[i]) {
                 _elements[i].dispose();
+                _elements.RemoveAt(i);
+                i--;
             }
         }
     }

@@ -157,11 +157,13 @@ public class TrackPiece : Element {
 	public void enableBasedOnIndex(int pIndex) {
 		if(_colliders != null) {
 			// Tiles are bucketed every 18 units along -z; colliders stay on for index pIndex-6
-			// through pIndex. Re-enabling only flips the flag and does not turn the colliders back
-			// on.
+			// through pIndex.
 			int index = Mathf.FloorToInt(-_pos.z / 18f);
 			if(index <= pIndex && index >= pIndex - 6) {
 				if(!_enabled) {
+					foreach(Collider col in _colliders) {
+						col.enabled = true;
+					}
 					_enabled = true;
 				}
 			}

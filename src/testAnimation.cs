@@ -15,6 +15,11 @@ public class TestAnimation : MonoBehaviour
 	{
 	}
 
+	private void OnDestroy ()
+	{
+		RalnoTec.instance.dispatcher.removeEventListener("event_start_boost", _onBoostStart);
+	}
+
 	private void _onBoostStart (WMEvent pEvent)
 	{
 		// The stomp clip plays and idle is queued to play after it finishes.
