@@ -345,6 +345,7 @@ public class Car : Element
 
     public override void dispose()
     {
+        RalnoTec.instance.dispatcher.removeEventListener("event_start_race", _onRaceStart);
         RalnoTec.instance.dispatcher.removeEventListener("event_eliminated", _onCarEliminated);
 
         World.tween.stop(_innerRender, "def");
@@ -1173,7 +1174,7 @@ public class Car : Element
             _workPoint.subtract(_pos.z, _pos.x, 0);
             angle = WMUtils.normalizeAngle(_workPoint.angle - _innerRender.rotationY);
         }
-        else angle = _carVector;
+        else angle = WMUtils.normalizeAngle(_carVector - _innerRender.rotationY);
         _lastPoint.toPoint(_pos);
 
         _carVector = _innerRender.rotationY + angle;

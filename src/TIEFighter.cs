@@ -78,7 +78,7 @@ public class TIEFighter : Script{
 				RalnoTec.instance.sound.playClip("starwars_sfx_TIEfly"+WMUtils.getRandom(1,3,true),0.75f,true,false,false);
 		}
 		
-		_startTween(tweenStart.next);
+		_startTween(tweenStart != null ? tweenStart.next : null);
 	}
 	
 	private void _startTween(TweenControlStep pTweenControlStep){

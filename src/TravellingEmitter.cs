@@ -46,7 +46,6 @@ public class TravellingEmitter : Element {
 		render();
 		applyRenderable();
 		
-		// If the emitter was null at construction, a matching event throws here.
-		_emitter.Emit(System.Convert.ToInt32(pEvent.data["count"]));
+		if(_emitter != null) _emitter.Emit(System.Convert.ToInt32(pEvent.data["count"]));
 	}
 }

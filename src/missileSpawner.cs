@@ -93,6 +93,8 @@ public class MissileSpawner : Element
 	
 	public override void dispose ()
 	{
+		RalnoTec.instance.dispatcher.removeEventListener("event_start_race", _onRaceStart);
+		RalnoTec.instance.dispatcher.removeEventListener("event_cross_finish", _onCrossFinish);
 		_car				= null;
 		base.dispose ();
 	}
