@@ -21,6 +21,10 @@ public class ScriptTrigger : MonoBehaviour
 
         _fired = false;
         transform.gameObject.AddComponent<CollisionDelegate>().delegateOnCollision += _onCollision;
+    }
+
+    void OnEnable()
+    {
         RalnoTec.instance.dispatcher.addEventListener("event_reset_script", _onEventResetScript);
     }
 

@@ -74,8 +74,10 @@ public class RacingMendTests
 		ScriptTrigger trigger = go.AddComponent<ScriptTrigger>();
 		trigger.trigger = "gate";
 		trigger.playerOnly = false;
+		trigger.repeats = true;
 		PlayerLoop.RunFrame();
-		trigger.setCarArray(new[] { RulesTests.make<Car>("_index", 0, "_elementCollider", player), RulesTests.make<Car>("_index", 1, "_elementCollider", rival) });
+		Car[] cars = { RulesTests.make<Car>("_index", 0, "_elementCollider", player), RulesTests.make<Car>("_index", 1, "_elementCollider", rival) };
+		trigger.setCarArray(cars);
 		int fired = 0;
 		WMEventDispatcher.EventDelegate count = e => fired++;
 		RalnoTec.instance.dispatcher.addEventListener("event_fire_trigger", count);
@@ -83,6 +85,13 @@ public class RacingMendTests
 		Assert.Equal(0, fired);
 		call(trigger, "_onCollision", rival);
 		Assert.Equal(1, fired);
+		// switched off and on, it is given the cars again and a reset re-arms it
+		go.SetActive(false);
+		go.SetActive(true);
+		trigger.setCarArray(cars);
+		RalnoTec.instance.dispatcher.dispatchEvent(WMEvent.EventWithKeysAndObjects("event_reset_script", "id", "gate"));
+		call(trigger, "_onCollision", rival);
+		Assert.Equal(2, fired);
 		RalnoTec.instance.dispatcher.removeEventListener("event_fire_trigger", count);
 		Object.Destroy(go);
 		PlayerLoop.RunFrame();
