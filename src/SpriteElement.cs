@@ -16,7 +16,7 @@ public class SpriteElement : Element
 
 		if(_sprite == null)
 		{
-			Debug.Log("[SpriteElement](new) No sprite in element '"+Convert.ToString("sprite")+"'");
+			Debug.Log("[SpriteElement](new) No sprite in element '"+Convert.ToString(pDict.ContainsKey("asset") ? pDict["asset"] : null)+"'");
 		}
 		
 		if(pDict.ContainsKey("sprite"))
@@ -33,7 +33,7 @@ public class SpriteElement : Element
 		{
 			_render.alpha = Convert.ToSingle(pDict["alpha"]);
 		}
-		else
+		else if(_sprite != null)
 		{
 			_render.alpha = _sprite.color.a;
 		}
@@ -57,6 +57,11 @@ public class SpriteElement : Element
 	
 	public void setSortingOrder(int pOrder)
 	{
+		if(_sprite == null)
+		{
+			return;
+		}
+
 		_sprite.SortingOrder = pOrder;
 	}
 

@@ -17,7 +17,7 @@ public class TextElement : Element
 
 		if(_text == null)
 		{
-			Debug.Log("[FontElement](new) No text in element '"+Convert.ToString("asset")+"'");
+			Debug.Log("[FontElement](new) No text in element '"+Convert.ToString(pDict.ContainsKey("asset") ? pDict["asset"] : null)+"'");
 		}
 
 		if(pDict.ContainsKey("text"))
@@ -90,11 +90,21 @@ public class TextElement : Element
 
 	public void setSortingOrder(int pOrder)
 	{
+		if(_text == null)
+		{
+			return;
+		}
+
 		_text.SortingOrder = pOrder;
 	}
 
 	public void setLineSpacing(float pSpacing)
 	{		
+		if(_text == null)
+		{
+			return;
+		}
+
 		_text.LineSpacing = pSpacing;
 		_text.Commit();
 	}
