@@ -28,6 +28,8 @@ public class ElementManager
 			a.dispose();
 		}
 		_elements = null;
+		UnityEngine.Object.Destroy(_container);
+		_container = null;
 	}
 	
 	public void update(float dt)

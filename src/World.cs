@@ -32,9 +32,8 @@ public class World {
 	}
 
 	public virtual void dispose() {
-		// Uses the backing field directly, so it is null here if the tween property has never been
-		// read.
-		__tweener.stopAllTweens ();
+		// Goes through the property, so a world whose tweener was never read still gets one to stop.
+		tween.stopAllTweens ();
 		_elementManager.dispose();
 		_elementManager = null;
 

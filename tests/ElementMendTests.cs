@@ -16,4 +16,13 @@ public class ElementMendTests
 		TextElement text = new TextElement(WMUtils.dictionaryFromStringsandValues("id", "noText", "order", 2, "lineSpacing", 1.5f));
 		Assert.Equal("noText", text.root.name);
 	}
+
+	[Fact]
+	public void worldDisposedBeforeItsTweenerWasReadCleansUp()
+	{
+		typeof(World).GetField("__tweener", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		World world = RulesTests.make<World>("_elementManager", new ElementManager("test"));
+		world.dispose();
+		Assert.Null(RulesTests.field(world, "_elementManager").GetValue(world));
+	}
 }
