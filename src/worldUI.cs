@@ -281,6 +281,8 @@ public class WorldUI : World
 				switch(pPhase)
 				{		
 					case INPUT_PHASE.DOWN:
+							// A new press cancels the snap-back timer of the last release.
+							World.tween.stop(_timerTarget, "rotTimer");
 							_flagDrag			= true;
 							_flagApplyVelocity	= true;
 					break;
@@ -291,12 +293,11 @@ public class WorldUI : World
 						World.tween.tween(_timerTarget, _idleRotationTime, WMTweener.tweenDict(), true, string.Empty, 0, "rotTimer").onComplete(_rotateTimerComplete);
 					break;
 					case INPUT_PHASE.MOVE:
-						if (_flagDrag)
+						if (_flagDrag && _dragDt > 0)
 						{
 							// Horizontal pointer movement is scaled by 0.25 and divided by the
-							// frame time, so moving 8 units in a 0.016 s frame gives 125. If no
-							// frame has run since the drag began, _dragDt is still zero and the
-							// division gives infinity.
+							// frame time, so moving 8 units in a 0.016 s frame gives 125. Until a
+							// frame has recorded _dragDt it is zero, and the move is skipped.
 							_dragVelocity		= (RalnoTec.instance.input.pointer.deltaPos.x*0.25f)/_dragDt;
 						}
 					break;
