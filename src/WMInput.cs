@@ -41,7 +41,8 @@ public WMInput()
     _touchRemoval = new List<string>(); // the id of touches to be disposed after the loop
 
     // The pointer input is registered like any other so getAnyInput and getInput can see it, but
-    // the update loop skips it and pointer events fire from the pointer handlers instead.
+    // the update loop only copies the pointer's state to it and pointer events fire from the
+    // pointer handlers instead.
     registerInput("input_mouse");
 
     _pointer = new WMPointer(_DEFAULT_POINTER, 0);
@@ -101,8 +102,13 @@ public void update(float dt)
     foreach (string s in _inputs)
     {
         // Registered through registerInput, but its events come from the pointer handlers, not
-        // from this polling.
-        if (s == "input_mouse") continue;
+        // from this polling; only its flags follow the pointer.
+        if (s == "input_mouse")
+        {
+            _inputFresh[s] = _pointer.down && !_inputDown[s];
+            _inputDown[s] = _pointer.down;
+            continue;
+        }
         // Cleared every frame, so getInputFresh is true only on the single update where the input
         // went down.
         _inputFresh[s] = false;

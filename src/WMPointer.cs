@@ -181,7 +181,8 @@ private void _updateInfo(float pX, float pY)
     _current.to(pX, pY, 0);
     _delta.toPoint(_current);
     _delta.subtractPoint(_last);
-    _deltaLine.to(_origin, _current);
+    // Moves only the end, so the start that update re-anchors is kept.
+    _deltaLine.endToPoint(_current);
     // Keeps the first point of the motion line and moves only its end.
     _motionDelta.to(_motionDelta.p1, _current);
 }

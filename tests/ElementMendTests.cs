@@ -44,4 +44,31 @@ public class ElementMendTests
 		World.tween.update(0.5f);
 		Assert.Equal(100f, tray.renderable.rotationY);
 	}
+
+	[Fact]
+	public void heldPointerIsSeenAsInputAndItsDeltaLineFollowsRecentMotion()
+	{
+		// one frame of the player loop with the mouse button held or not, polled as Main polls it
+		WMInput wmInput = new WMInput();
+		System.Action<bool> frame = held =>
+		{
+			Input.SetMouseButton(0, held);
+			typeof(Input).GetMethod("BeginFrame", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+			wmInput.update(1 / 60f);
+			typeof(Input).GetMethod("EndFrame", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+		};
+		frame(true);
+		frame(true);
+		Assert.True(wmInput.getInput("input_mouse"));
+		Assert.True(wmInput.getAnyInput());
+		frame(false);
+		Assert.False(wmInput.getAnyInput());
+		// the start of deltaLine moves to the pointer every 0.2 s and a later move keeps it there
+		WMPointer pointer = new WMPointer("test", 0);
+		pointer.begin(0, 0);
+		pointer.move(10, 0);
+		pointer.update(0.3f);
+		pointer.move(20, 0);
+		Assert.Equal(10f, pointer.deltaLine.p0.x);
+	}
 }
