@@ -196,8 +196,9 @@ public class WMLine {
 	 public WMLine projectOntoLine(WMLine pLine) {
 	 	float proj = pLine.vector.dot( vector.normalizeCopy() );
 		// Moves the end of pLine along this line's normal by the component of pLine that lies off
-		// this line.
-		return new WMLine(0,0,0,0).to( pLine.p0, pLine.p1.addPointCopy( _normal.copyAndResize( Mathf.Sqrt( pLine.length*pLine.length - proj*proj ) ) ) );
+		// this line. Length and proj are both rounded, so on a parallel line the difference can fall
+		// below zero; it is clamped there, so the root is never taken of a negative.
+		return new WMLine(0,0,0,0).to( pLine.p0, pLine.p1.addPointCopy( _normal.copyAndResize( Mathf.Sqrt( Mathf.Max( 0, pLine.length*pLine.length - proj*proj ) ) ) ) );
 	 }
 
 	public bool testPointSegmentIntercept(WMPoint pPoint, bool pDebug = false) {

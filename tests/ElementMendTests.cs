@@ -71,4 +71,15 @@ public class ElementMendTests
 		pointer.move(20, 0);
 		Assert.Equal(10f, pointer.deltaLine.p0.x);
 	}
+
+	[Fact]
+	public void projectingALineOntoItselfGivesItsOwnEndNotNaN()
+	{
+		foreach (float x in new[] { 1f, 3f })
+		{
+			WMLine projected = new WMLine(0, 0, x, 1).projectOntoLine(new WMLine(0, 0, x, 1));
+			Assert.Equal(x, projected.p1.x, 2);
+			Assert.Equal(1f, projected.p1.y, 2);
+		}
+	}
 }
