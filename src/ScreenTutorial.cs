@@ -39,9 +39,9 @@ public class ScreenTutorial : ScreenBase
 	{
 		base._buildScreen(pDict);
 		
-		// Ready from build so input is taken at once; closing clears it and open completion sets
-		// it again.
-		_ready = true;
+		// Not ready until the tray is in, so input during an entry's delay does not close it
+		// unseen; open completion sets it, closing clears it.
+		_ready = false;
 		
 		_tray = addElement(new Element(WMUtils.dictionaryFromStringsandValues("id", "Tray", "scaleX", 0f, "scaleY", 0f)));
 		

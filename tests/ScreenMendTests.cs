@@ -1,0 +1,19 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+/// <summary>The mends of issue 16 (screens, app start and data), each where a job or the game's own class shows it.</summary>
+[Collection("game")]
+public class ScreenMendTests
+{
+	public ScreenMendTests() { RulesTests.boot(); }
+
+	[Fact]
+	public void escapeBeforeADelayedTutorialCardAppearsLeavesTheCardToShow()
+	{
+		GameSession session = new GameSession();
+		// a new save's splash tap starts the tutorial race; its welcome card waits 2 s after GO (about 300 frames)
+		string output = session.run("frames 300", "tap 512 150", "frames 330", "key Escape", "frames 200", "show");
+		Assert.Contains("Let's begin the tutorial.\" at 512,504", GameSession.shows(output)[1]);
+	}
+}
