@@ -41,8 +41,7 @@ public class CharacterDefData : LockableDefData
 		if(hasUnlockedAllCharacters)
 		{
 			Dictionary<string, object> d = new Dictionary<string, object>();
-			// A fresh GUID is made on every call, so the player_id differs between events.
-			string playerId = System.Guid.NewGuid().ToString().ToUpper();
+			string playerId = DataLogger.playerId;
 			d.Add("player_id", playerId);
 			d.Add("location", "Racer Select Screen");
 			// Whole seconds since startup added to the stored play time; the float is truncated

@@ -66,10 +66,25 @@ public class DataLogger
 		}
 	}
 	
+	/// <summary>
+	/// The player's analytics id: made once and kept in PlayerPrefs, so every event and every run
+	/// of the same player carries the same id.
+	/// </summary>
+	public static string playerId
+	{
+		get
+		{
+			if( !PlayerPrefs.HasKey( "string_player_id" ) )
+			{
+				PlayerPrefs.SetString( "string_player_id", System.Guid.NewGuid().ToString().ToUpper() );
+			}
+			return PlayerPrefs.GetString( "string_player_id" );
+		}
+	}
+	
 	public static void logGameAction( string pAction, string pType, string pContext )
 	{
-		// A new GUID is made on every call, so separate actions never share this id.
-		string playerId = System.Guid.NewGuid().ToString().ToUpper();
+		string playerId = DataLogger.playerId;
 		// Add throws on an existing key, so the dictionary must be empty on entry.
 		_logDictionary.Add( "player_id", playerId );
 		_logDictionary.Add( "action", pAction );

@@ -26,8 +26,8 @@ public class NativeBridge
 		_keywords = "DAS_rp_age:0,DAS_rp_mon:0,DAS_rp_rot:1,DAS_rp_dev:" + sModel;
 
 		Debug.Log("[NativeBridge](init) - ANDROID");
-		// Assigns a new random id on every init.
-		DMOAnalytics.SharedAnalytics.SetDIIDA(System.Guid.NewGuid().ToString().ToUpper());
+		// The same id that every event carries as its player_id.
+		DMOAnalytics.SharedAnalytics.SetDIIDA(DataLogger.playerId);
 		
 		_cls_UnityBridge = new AndroidJavaClass(ConstantsApp.BUNDLE_IDENTIFIER + ".UnityBridge");
 		_obj_UnityBridge = new AndroidJavaObject(ConstantsApp.BUNDLE_IDENTIFIER + ".UnityBridge");

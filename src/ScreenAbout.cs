@@ -177,9 +177,7 @@ public class ScreenAbout : ScreenBase
 			_referralButton.addElement(new SpriteElement(WMUtils.dictionaryFromStringsandValues("asset", "Prefabs/UI/sprites/select_world/Sprite", "sprite", "ButtonCytera", "z", -0.25f, "rotZ", -9.5f, "order", 11)));
 			_referralButton.setScale(0.8f, 0.8f, 0.8f);
 			Dictionary<string, object> analyticsContext = new Dictionary<string, object>();
-			// Each impression is logged with a newly generated id, so repeat impressions do not
-			// share a player_id.
-			string playerId = Guid.NewGuid().ToString().ToUpper();
+			string playerId = DataLogger.playerId;
 			analyticsContext.Add("player_id", playerId);
 			analyticsContext.Add("placement", "More Cytera");
 			analyticsContext.Add("creative", "Main_Button");

@@ -833,7 +833,7 @@ public class WorldGameplay : World
         else if (_xmlTrackData.type == RACE_TYPE.TUTORIAL)
         {
 			Dictionary<string, object> rData = new Dictionary<string, object>();
-			string rPlayerId = Guid.NewGuid().ToString().ToUpper();
+			string rPlayerId = DataLogger.playerId;
 			rData.Add("player_id", rPlayerId);
 			rData.Add("location", "Tutorial");
 			// Elapsed time is this session's seconds plus the total stored from earlier sessions.
@@ -1044,7 +1044,7 @@ public class WorldGameplay : World
                 if (!rAllZone) { DataCloud.instance.setBool("bool_beat_zone", true); }
 
                 Dictionary<string, object> sEventData = new Dictionary<string, object>();
-                string rPlayerId = Guid.NewGuid().ToString().ToUpper();
+                string rPlayerId = DataLogger.playerId;
                 sEventData.Add("player_id", rPlayerId);
                 sEventData.Add("location", _xmlWorldData.name);
                 sEventData.Add("elapsed_time", (int)Time.realtimeSinceStartup + DataCloud.instance.getInt("int_time_played"));

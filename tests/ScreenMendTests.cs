@@ -16,4 +16,15 @@ public class ScreenMendTests
 		string output = session.run("frames 300", "tap 512 150", "frames 330", "key Escape", "frames 200", "show");
 		Assert.Contains("Let's begin the tutorial.\" at 512,504", GameSession.shows(output)[1]);
 	}
+
+	[Fact]
+	public void analyticsEventsAndLaterRunsCarryOnePlayerId()
+	{
+		GameSession session = GameSession.returningPlayer();
+		// world select > options (72,563): muting sound and music each log an action; then a second run
+		string output = session.run("frames 300", "tap 512 150", "frames 600", "tap 72 563", "frames 60", "tap 343 359", "tap 493 359") + session.run("frames 1");
+		string[] ids = Regex.Matches(output, "SetDIIDA (\\S+)|player_id=([^,}]+)").Select(m => m.Groups[1].Value + m.Groups[2].Value).ToArray();
+		Assert.Equal(4, ids.Length);
+		Assert.Single(ids.Distinct());
+	}
 }
