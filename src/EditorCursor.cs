@@ -229,11 +229,11 @@ public class EditorCursor : Element
             if (RalnoTec.instance.input.getInputFresh("input_up")) _beginScroll(_findNextTopNode);
             if (RalnoTec.instance.input.getInputFresh("input_down")) _beginScroll(_findNextBottomNode);
             //y offset
-            if (RalnoTec.instance.input.getInputFresh("input_u")) { _modY--; _modifyElementCursorAsset(0); }
-            if (RalnoTec.instance.input.getInputFresh("input_j")) { _modY++; _modifyElementCursorAsset(0); }
+            if (RalnoTec.instance.input.getInputFresh("input_u")) { _modY--; _modifyCursorAsset(0); }
+            if (RalnoTec.instance.input.getInputFresh("input_j")) { _modY++; _modifyCursorAsset(0); }
             //elemen rotation offset
-            if (RalnoTec.instance.input.getInputFresh("input_comma")) { _modRot -= 90f; _modifyElementCursorAsset(0); }
-            if (RalnoTec.instance.input.getInputFresh("input_period")) { _modRot += 90f; _modifyElementCursorAsset(0); }
+            if (RalnoTec.instance.input.getInputFresh("input_comma")) { _modRot -= 90f; _modifyCursorAsset(0); }
+            if (RalnoTec.instance.input.getInputFresh("input_period")) { _modRot += 90f; _modifyCursorAsset(0); }
             //repeating selection
             if (_moveTimer > 0f)
             {
@@ -391,8 +391,8 @@ public class EditorCursor : Element
                 foreach (GameElement pElement in _track.elements)
                 {
                     // Remove succeeds only for elements on the current tile, so hits on other
-                    // tiles are ignored.
-                    if (pElement.carCollider == collider && _currentNode.attached.elements.Remove(pElement.data))
+                    // tiles, or with no node or tile selected, are ignored.
+                    if (pElement.carCollider == collider && _currentNode != null && _currentNode.attached != null && _currentNode.attached.elements.Remove(pElement.data))
                     {
                         pElement.doDelete = true;
                     }
