@@ -196,8 +196,16 @@ public class ScreenEditRacer : ScreenMainUI
 						_selectedButton = button;
 					}
 					
-					// add title and final platform display
-					_trackDisplay = _selectionFrame.addElement(new TextElement(WMUtils.dictionaryFromStringsandValues(new object[] {"asset", "Prefabs/UI/fonts/XDBlue_BigMacca", "text", trackData.name, "scaleX", 0.35f, "scaleY", 0.35f, "x", -2.65f, "y", 0.05f, "z", -0.25f, "order", 1, "anchor", TextAnchor.MiddleLeft, "wordWrap", 1500}))) as TextElement;
+					// add title and final platform display once; a locked cup before the first
+					// unlocked one only has its name replaced by the next
+					if(_trackDisplay == null)
+					{
+						_trackDisplay = _selectionFrame.addElement(new TextElement(WMUtils.dictionaryFromStringsandValues(new object[] {"asset", "Prefabs/UI/fonts/XDBlue_BigMacca", "text", trackData.name, "scaleX", 0.35f, "scaleY", 0.35f, "x", -2.65f, "y", 0.05f, "z", -0.25f, "order", 1, "anchor", TextAnchor.MiddleLeft, "wordWrap", 1500}))) as TextElement;
+					}
+					else
+					{
+						_trackDisplay.setText(trackData.name);
+					}
 				}
 			}
 			
