@@ -100,7 +100,7 @@ public class ConstantsApp
 	public const string VIRT_Z 				= "virt_z";
 
 	public const string ACCEL_RIGHT			= "accel_right";
-	public const string ACCEL_LEFT			= "accel_right";
+	public const string ACCEL_LEFT			= "accel_left";
 
 	public const string BOOL_GAME_CONSOLE	= "bool_game_console";
 	public const string BOOL_CUP_SELECTED	= "bool_cup_selected";

@@ -367,7 +367,7 @@ public class Main : MonoBehaviour {
 		
 		// Virtual inputs link the on-screen or tilt sources to the same ids as the keyboard keys
 		// registered above.
-		RalnoTec.instance.input.registerInputVirtual("input_left", "virt_left", "accel_right");
+		RalnoTec.instance.input.registerInputVirtual("input_left", "virt_left", "accel_left");
 		RalnoTec.instance.input.registerInputVirtual("input_right", "virt_right", "accel_right");
 		RalnoTec.instance.input.registerInputVirtual("input_space", "virt_space");
 		RalnoTec.instance.input.registerInputVirtual("input_z", "virt_z");

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -26,5 +27,21 @@ public class ScreenMendTests
 		string[] ids = Regex.Matches(output, "SetDIIDA (\\S+)|player_id=([^,}]+)").Select(m => m.Groups[1].Value + m.Groups[2].Value).ToArray();
 		Assert.Equal(4, ids.Length);
 		Assert.Single(ids.Distinct());
+	}
+
+	[Fact]
+	public void leftAndRightTiltEachDriveTheirOwnInput()
+	{
+		typeof(Main).GetMethod("_registerInputs", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(RulesTests.make<Main>(), null);
+		WMInput input = RalnoTec.instance.input;
+		foreach (string tilt in new[] { ConstantsApp.ACCEL_LEFT, ConstantsApp.ACCEL_RIGHT })
+		{
+			input.setVirtual(tilt, true);
+			input.update(1 / 60f);
+			Assert.Equal(tilt == ConstantsApp.ACCEL_LEFT, input.getInput("input_left"));
+			Assert.Equal(tilt == ConstantsApp.ACCEL_RIGHT, input.getInput("input_right"));
+			input.setVirtual(tilt, false);
+			input.update(1 / 60f);
+		}
 	}
 }
