@@ -1250,6 +1250,7 @@ public class ScreenSelectPerks : ScreenMainUI
         if (_perk1Display != null)
         {
             _perk1Button.removeElement(_perk1Display, true);
+            _perk1Display = null;
         }
 
         switch (ConstantsGameplay.xmlStringToPerkType(pId))
@@ -1332,6 +1333,7 @@ public class ScreenSelectPerks : ScreenMainUI
         if (_perk2Display != null)
         {
             _perk2Button.removeElement(_perk2Display, true);
+            _perk2Display = null;
         }
 
         switch (ConstantsGameplay.xmlStringToPerkType(pId))
