@@ -76,13 +76,18 @@ public class AndroidDownloadObb : MonoBehaviour
 		{
 			_downloadStarted = true;
 			string uri = "file://" + mainPath;
-			// Version 0 is passed to the cache lookup; on error continueStart is not called.
+			// Version 0 is passed to the cache lookup; on error the storage alert opens, as when
+			// there is no expansion path, instead of continueStart.
 			WWW www = WWW.LoadFromCacheOrDownload(uri, 0);
 			yield return www;
 			
 			if(www.error == null)
 			{
 				_main.continueStart();
+			}
+			else
+			{
+				NativeBridge.OpenStorage();
 			}
 		}
 		else
