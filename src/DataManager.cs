@@ -868,9 +868,9 @@ public class DataManager
 			foreach (XmlNode subNode in subList)
 			{
 				string tempType = subNode.Attributes.GetNamedItem("t").InnerText;
-				// Convert.ToSingle uses the current culture, so the decimal separator in "amt"
-				// depends on the device's culture settings.
-				float tempAmount = Convert.ToSingle(subNode.Attributes.GetNamedItem("amt").InnerText);
+				// Read with the invariant culture, so "amt" takes a dot as its decimal separator
+				// whatever the device's culture.
+				float tempAmount = Convert.ToSingle(subNode.Attributes.GetNamedItem("amt").InnerText, System.Globalization.CultureInfo.InvariantCulture);
 
 				tempStats.Add(new StatDefData(tempType, tempAmount, string.Empty));
 			}
@@ -916,7 +916,7 @@ public class DataManager
 			foreach (XmlNode subNode in subList)
 			{
 				string tempType = subNode.Attributes.GetNamedItem("t").InnerText;
-				float tempAmount = Convert.ToSingle(subNode.Attributes.GetNamedItem("amt").InnerText);
+				float tempAmount = Convert.ToSingle(subNode.Attributes.GetNamedItem("amt").InnerText, System.Globalization.CultureInfo.InvariantCulture);
 
 				string tempExtra = string.Empty;
 				if (tempType == "extra")
