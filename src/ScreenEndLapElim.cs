@@ -25,7 +25,9 @@ public class ScreenEndLapElim : ScreenBase {
 		// completed means "Lap 3".
 		int curLap = RalnoTec.instance.getInt("int_laps") + 1;
 		_tray = addElement(new Element(WMUtils.dictionaryFromStringsandValues(new object[] {
-			"id",		"tray"
+			"id",		"tray",
+			"scaleX",	0.0f,
+			"scaleY",	0.0f
 		})));
 		
 		_tray.addElement(new Element(WMUtils.dictionaryFromStringsandValues(new object[] {
