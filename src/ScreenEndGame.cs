@@ -419,12 +419,14 @@ public class ScreenEndGame : ScreenBase
 		// during the open or close transitions.
 		if( _state != SCREEN_STATE.OPEN ) return;
 
-		// Quitting mid-count deposits the whole remaining reward at once, so the player's total
-		// ends up the same whether or not the count finished.
-		if( _flagDepostCoins == true )
+		// Quitting before or during the count deposits the whole remaining reward at once, so the
+		// player's total ends up the same whether or not the count finished; the count that the
+		// tray's landing may still start then has nothing left to add.
+		if( _coinReward > 0 )
 		{
 			_flagDepostCoins = false;
 			DataCloud.instance.modifyInt( "int_total_coins", _coinReward );
+			_coinReward = 0;
 		}
 
 		_dispatchFlowEvent( "flow_open_confirm" );
