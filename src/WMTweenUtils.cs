@@ -250,7 +250,7 @@ public class WMTweenUtils : MonoBehaviour
 			WMTweener.tweenDict(
 				"scaleX", 1.0f * _flipX,
 				"scaleY", 1.0f * _flipY,
-				"rotation", 0
+				"rotationZ", 0
 			),
 			false, "easeIn", 0f, "def");
 	}
@@ -403,10 +403,15 @@ public class WMTweenUtils : MonoBehaviour
 		_modifyWorkPointByDir(pDir);
 		
 		/*
-		 * Go to the wormhole function
+		 * Move offscreen, then go to the wormhole function with the stored destination
 		 */
 		
-		return easeSlamIn(pTarget, pTweener, _workPoint.x, _workPoint.y, pDelay);
+		float tDestX = pTarget.pos.x;
+		float tDestY = pTarget.pos.y;
+		pTarget.pos.x = _workPoint.x;
+		pTarget.pos.y = _workPoint.y;
+		
+		return easeSlamIn(pTarget, pTweener, tDestX, tDestY, pDelay);
 	}
 	
 	public static WMTweenDef easeSlamIn(Element pTarget, WMTweener pTweener, float pDestX, float pDestY, float pDelay = 0)

@@ -87,8 +87,9 @@ public class WMTweener
 		 */
 		
 		int i = _targets.Count;
-		// Counts down so RemoveAt does not shift entries that have not yet been visited.
-		while(--i > -1)
+		// Counts down so RemoveAt does not shift entries that have not yet been visited. A handler
+		// that stops all tweens empties the list, and the loop ends there.
+		while(--i > -1 && i < _targets.Count)
 		{
 			/*
 			 * Update the target
@@ -100,7 +101,7 @@ public class WMTweener
 			 * Remove when complete
 			 */
 			
-			if(_targets[i].isComplete)
+			if(i < _targets.Count && _targets[i].isComplete)
 			{
 				// Finished trackers are disposed before removal so their threads and tweens are
 				// released.
@@ -239,11 +240,11 @@ class WMTweenTracker
 	}
 	
 	/// <summary>
-	/// Static scratch lists shared by every tracker; they are emptied before each method returns,
-	/// so calls must not overlap or re-enter.
+	/// Scratch lists of this tracker; they are emptied before each method returns, so a handler
+	/// that changes another target's tweens does not touch them.
 	/// </summary>
-	private static List<string> _tweenRemoval = new List<string>();
-	private static List<string> _tweenUpdate  = new List<string>();
+	private List<string> _tweenRemoval = new List<string>();
+	private List<string> _tweenUpdate  = new List<string>();
 	
 	/*
 	 * Generic dispose call
@@ -284,6 +285,8 @@ class WMTweenTracker
 			 */
 			
 			_updateThread(dt, _tweenUpdate[0]);
+			// A handler that stopped all tweens has disposed this tracker and emptied the list.
+			if(_tweens == null) return;
 			_tweenUpdate.RemoveAt(0);
 		}
 		
@@ -312,6 +315,9 @@ class WMTweenTracker
 		 * Confirms the thread has any tweens, then updates them
 		 */
 
+		// A handler may have stopped this thread earlier in the update.
+		if(!_tweens.ContainsKey(pThread)) return;
+
 		if(_tweens[pThread].Count < 1)
 		{
 			// Empty threads are only listed here; _runRemoval deletes them after the loop, so the
@@ -321,6 +327,8 @@ class WMTweenTracker
 		else
 		{
 			_tweens[pThread][0].update(dt);
+			// Its own handler may have stopped this thread, or all tweens.
+			if(_tweens == null || !_tweens.ContainsKey(pThread)) return;
 			if(_tweens[pThread][0].isComplete)
 			{
 				_tweens[pThread][0].dispose();
@@ -422,10 +430,10 @@ class WMTweenTracker
 			 * Remove them and decrement
 			 */
 			
-			_tweens.Remove(_tweenRemoval[0]);
+			// _threadCount tracks the keys in _tweens; both change only here and in addTween. A
+			// thread listed twice (emptied, then cleared by a handler) is counted once.
+			if(_tweens.Remove(_tweenRemoval[0])) _threadCount--;
 			_tweenRemoval.RemoveAt(0);
-			// _threadCount tracks the keys in _tweens; both change only here and in addTween.
-			_threadCount--;
 		}
 	}
 	
@@ -443,6 +451,8 @@ class WMTweenTracker
 			 */
 			
 			_threadCount++;
+			// A tween added by a handler of the completion event keeps this tracker running.
+			_isComplete = false;
 			
 			/*
 			 * Create new array for thread
