@@ -71,13 +71,14 @@ public class WMEventTracker {
 	}
 
 	public void removeEventListener(WMEventDispatcher.EventDelegate pListener) {
-		// The delegate drops one copy of the listener, but the loop removes every copy from _list.
+		// The delegate drops the last copy of the listener, and the loop drops the last copy from _list.
 		_event -= pListener;
 		int i = _list.Count;
 		while(i > 0) {
 			i--;
 			if(_list[i] == pListener) {
 				_list.RemoveAt(i);
+				break;
 			}
 		}		
 	}

@@ -43,7 +43,9 @@ class WMSeededRandom
 	
 	public int getRandomInt(int pMin, int pMax)
 	{		
-		return Mathf.FloorToInt(getRandomFloat(pMin, pMax));
+		// A draw of 1.0 (the largest 30-bit value, or one rounded up as a float) would floor to
+		// pMax + 1.
+		return Mathf.FloorToInt(Mathf.Min(getRandomFloat(pMin, pMax), pMax));
 	}
 	
 	public string getRandomString(int pLen, string pChars = "")

@@ -180,7 +180,7 @@ public void stopMusic()
 {
     _fadeMusic = false;
     _musicId = string.Empty;
-	_music.Stop();
+	if (_music != null) _music.Stop();
 }
 
 public void fadeOutMusic(float pVol = 0.0f)

@@ -136,8 +136,8 @@ public class WMUtils
 		int secs = Mathf.FloorToInt(pTime);
 		pTime -= secs;
 		
-		// Only tenths are kept, but they are padded to two digits; 75.46 seconds gives "01:15.04".
-		int parts = Mathf.FloorToInt(pTime * 10);
+		// Hundredths, padded to two digits; 75.25 seconds gives "01:15.25".
+		int parts = Mathf.FloorToInt(pTime * 100);
 		
 		string sc = (mins < 10 ? "0" : string.Empty) + mins + ":" + (secs < 10 ? "0" : string.Empty) + secs + "." + (parts < 10 ? "0" : string.Empty) + parts;
 		return sc;

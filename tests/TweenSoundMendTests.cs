@@ -73,4 +73,27 @@ public class TweenSoundMendTests
 		Assert.Equal(100f, slam.pos.x);
 		Assert.Equal(50f, slam.pos.y);
 	}
+
+	[Fact]
+	public void timesShowTheirHundredths()
+	{
+		Assert.Equal("01:15.25", WMUtils.convertFloatToTimeString(75.25f));
+	}
+
+	[Fact]
+	public void stoppingMusicBeforeAnyHasPlayedDoesNothing()
+	{
+		WMSound sound = new WMSound();
+		sound.setGameObject(new GameObject("NoMusic"));
+		sound.stopMusic();
+	}
+
+	[Fact]
+	public void seededRandomStringsStayInTheirCharacterSet()
+	{
+		// This seed's first draw is 0x3fffffe6, which rounds to 1.0 as a float.
+		Type type = typeof(WMTweener).Assembly.GetType("WMSeededRandom");
+		object random = Activator.CreateInstance(type, 45040042);
+		Assert.Equal("b", type.GetMethod("getRandomString").Invoke(random, new object[] { 1, "ab" }));
+	}
 }
