@@ -107,10 +107,10 @@ public class WMAssetManager {
 	public void loadAssetBundle(string pId, WMEventDispatcher.EventDelegate pCallback=null){
 		_filesToLoad++;
 		
-		// Only the latest callback is kept for later removal. Earlier ones stay registered.
+		// Every callback of the batch is kept for removal when the batch completes.
 		if(pCallback != null){
-			_callback = pCallback;
-			_dispatcher.addEventListener(EVENT_ALL_LOAD_COMPLETE, _callback);
+			_callback += pCallback;
+			_dispatcher.addEventListener(EVENT_ALL_LOAD_COMPLETE, pCallback);
 		}
 		
 		_assetsToLoad.Add(pId);
@@ -154,8 +154,9 @@ public class WMAssetManager {
 		BundleAssetPair assetPair = new BundleAssetPair(pBundle, pObject, pId, pUrl);
 		
 		foreach(string id in assetPair.ids){
-			// Every id maps to the same pair, so unloading by any id removes all of them.
-			_loadedAssets.Add(id, assetPair);
+			// Every id maps to the same pair, so unloading by any id removes all of them. A bundle
+			// loaded twice keeps the later pair.
+			_loadedAssets[id] = assetPair;
 		}
 		
 		_onLoadComplete();
@@ -258,7 +259,8 @@ public class WMAssetManager {
 			// The callback is removed only if listeners queued no new loads during the dispatch,
 			// so a chained load keeps it.
 			if(_callback != null && lock_filesToLoad == _filesToLoad){
-				_dispatcher.removeEventListener(EVENT_ALL_LOAD_COMPLETE, _callback);
+				foreach(WMEventDispatcher.EventDelegate tCallback in _callback.GetInvocationList()) _dispatcher.removeEventListener(EVENT_ALL_LOAD_COMPLETE, tCallback);
+				_callback = null;
 			}
 		}
 	}

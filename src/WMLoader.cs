@@ -36,7 +36,8 @@ public class WMLoader : MonoBehaviour {
 		}
 		
 		
-		foreach( MonoBehaviour item in tObject.GetComponents<MonoBehaviour>() ){
+		// Without the object there is nothing to finish; the callback still gets the null object.
+		if(tObject != null) foreach( MonoBehaviour item in tObject.GetComponents<MonoBehaviour>() ){
 			// Only the first component implementing IBundleable gets finishLoad.
 			if( item is IBundleable == true){
 				((IBundleable)item).finishLoad( tName );

@@ -89,6 +89,43 @@ public class TweenSoundMendTests
 	}
 
 	[Fact]
+	public void aBundleWithoutItsObjectQueuedTwiceCompletesItsBatchOnce()
+	{
+		string file = Application.dataPath + "/AssetBundles/test/Empty.flBundle";
+		Directory.CreateDirectory(Path.GetDirectoryName(file));
+		File.WriteAllText(file, "");
+		try
+		{
+			WMAssetManager assets = new WMAssetManager();
+			assets.loader = new GameObject("Loader").AddComponent<WMLoader>();
+			int done = 0;
+			assets.loadAssetBundle("test/Empty", e => done++);
+			assets.loadAssetBundle("test/Empty");
+			assets.update(1 / 60f);
+			assets.update(1 / 60f);
+			PlayerLoop.RunFrame();
+			Assert.Equal(1, done);
+			Assert.True(assets.isAssetLoaded("test/Empty"));
+		}
+		finally { File.Delete(file); }
+	}
+
+	[Fact]
+	public void eachLoadCallbackFiresOnlyForItsOwnBatch()
+	{
+		WMAssetManager assets = new WMAssetManager();
+		assets.addCustomAsset("Loaded", new GameObject("Loaded"));
+		int first = 0, second = 0;
+		assets.loadAssetBundle("Loaded", e => first++);
+		assets.loadAssetBundle("Loaded", e => second++);
+		for (int i = 0; i < 20; i++) { assets.update(0.05f); }
+		assets.loadAssetBundle("Loaded");
+		for (int i = 0; i < 20; i++) { assets.update(0.05f); }
+		Assert.Equal(1, first);
+		Assert.Equal(1, second);
+	}
+
+	[Fact]
 	public void seededRandomStringsStayInTheirCharacterSet()
 	{
 		// This seed's first draw is 0x3fffffe6, which rounds to 1.0 as a float.
