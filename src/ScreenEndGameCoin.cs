@@ -109,12 +109,13 @@ public class ScreenEndGameCoin : ScreenEndGame
 			case SCREEN_STATE.OPEN:
 				// The reward is added to the total coins at most once, however often retry is
 				// pressed.
-				if (_flagDepostCoins)
+				if (_coinReward > 0)
 				{
 					_flagDepostCoins = false;
 					// Coins are banked before going to the retry confirm, so backing out of retry
 					// does not lose them.
 					DataCloud.instance.modifyInt("int_total_coins", _coinReward);
+					_coinReward = 0;
 				}
 				_dispatchFlowEvent("flow_open_confirm_retry");
 				break;

@@ -171,10 +171,11 @@ public class ScreenEndGameCup : ScreenEndGame
 		switch (_state)
 		{
 			case SCREEN_STATE.OPEN:
-				if (_flagDepostCoins)
+				if (_coinReward > 0)
 				{
 					_flagDepostCoins = false;
 					DataCloud.instance.modifyInt("int_total_coins", _coinReward);
+					_coinReward = 0;
 				}
 				// An empty world queue means this was the last race of the cup.
 				if (ConstantsApp.worldQueueLength() < 1)

@@ -182,10 +182,11 @@ public class ScreenEndGameCupFinal : ScreenEndGame
 		{
 			case SCREEN_STATE.OPEN:
 				// The coin reward is added at most once before the retry confirm opens.
-				if (_flagDepostCoins)
+				if (_coinReward > 0)
 				{
 					_flagDepostCoins = false;
 					DataCloud.instance.modifyInt("int_total_coins", _coinReward);
+					_coinReward = 0;
 				}
 				_dispatchFlowEvent("flow_open_confirm_retry");
 				break;

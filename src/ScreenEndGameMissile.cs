@@ -145,11 +145,12 @@ public class ScreenEndGameMissile : ScreenEndGame {
 	protected void _onButtonRetryClick(WMEvent pEvent) {
 		switch (_state) {
 		case SCREEN_STATE.OPEN:
-			// Clearing the flag before the deposit means later retries in the same screen never
-			// add the coins a second time.
-			if (_flagDepostCoins) {
+			// What is left of the reward is banked, before or during the count, and emptied, so
+			// later retries in the same screen never add the coins a second time.
+			if (_coinReward > 0) {
 				_flagDepostCoins = false;
 				DataCloud.instance.modifyInt("int_total_coins", _coinReward);
+				_coinReward = 0;
 			}
 			
 			_dispatchFlowEvent("flow_open_confirm_retry");

@@ -190,15 +190,16 @@ public class ScreenEndGameRace : ScreenEndGame {
 	}
 
 	/// <summary>
-	/// Only acts while OPEN. The flag is cleared before the deposit so repeated clicks credit the
-	/// coins once.
+	/// Only acts while OPEN. What is left of the reward is banked and emptied, so repeated clicks
+	/// credit the coins once.
 	/// </summary>
 	protected void _onButtonRetryClick(WMEvent pEvent) {
 		switch (_state) {
 		case SCREEN_STATE.OPEN:
-			if (_flagDepostCoins) {
+			if (_coinReward > 0) {
 				_flagDepostCoins = false;
 				DataCloud.instance.modifyInt("int_total_coins", _coinReward);
+				_coinReward = 0;
 			}
 			
 			_dispatchFlowEvent("flow_open_confirm_retry");

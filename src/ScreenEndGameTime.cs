@@ -138,15 +138,16 @@ public class ScreenEndGameTime : ScreenEndGame {
 	}
 
 	/// <summary>
-	/// Clicks outside the OPEN state do nothing. The flag makes the coin deposit happen at most
-	/// once per screen.
+	/// Clicks outside the OPEN state do nothing. Emptying the reward makes the coin deposit happen
+	/// at most once per screen.
 	/// </summary>
 	protected void _onButtonRetryClick(WMEvent pEvent) {
 		switch (_state) {
 		case SCREEN_STATE.OPEN:
-			if (_flagDepostCoins) {
+			if (_coinReward > 0) {
 				_flagDepostCoins = false;
 				DataCloud.instance.modifyInt("int_total_coins", _coinReward);
+				_coinReward = 0;
 			}
 			
 			_dispatchFlowEvent("flow_open_confirm_retry");

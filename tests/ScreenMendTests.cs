@@ -45,14 +45,17 @@ public class ScreenMendTests
 		}
 	}
 
-	[Fact]
-	public void quittingTheEndScreenBeforeItsCoinCountKeepsTheReward()
+	[Theory]
+	[InlineData("frames 770", "key Escape")]	// Escape (quit) as the trophy shows
+	[InlineData("frames 830", "tap 756 249")]	// Retry as the tray bounces in
+	public void leavingTheEndScreenBeforeItsCoinCountKeepsTheReward(string pWait, string pLeave)
 	{
 		GameSession session = GameSession.returningPlayer("bool_tut_edit_racer", "bool_tut_edit_racer_race");
 		session.setSaved("int_total_coins", "0");
-		// world 1, missile challenge 1 (775,143), GO, its card: two fists, 2,000 coins; Escape as the trophy shows, then Yes (403,340)
+		// world 1, missile challenge 1 (775,143), GO, its card: two fists, 2,000 coins; leave, then Yes (403,340)
 		session.run("frames 300", "tap 512 150", "frames 300", "tap 312 409", "frames 200", "tap 775 143", "tap 320 63", "frames 400", "tap 512 178",
-			"frames 770", "key Escape", "tap 403 340", "frames 60");
+			pWait, pLeave, "tap 403 340", "frames 60");
 		Assert.Equal("2000", session.saved("int_total_coins"));
 	}
+
 }
