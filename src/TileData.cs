@@ -370,7 +370,7 @@ public class TileData {
     public string getSaveString(int pKey) {
         // Attribute names k, t, x, y, a are read back by TrackData.parseSaveXML; renaming them
         // breaks loading of saved tracks.
-        string attachString = "<tile k=\""+pKey+"\" t=\""+_type.ToString()+"\" x=\""+_offsetX+"\" y=\""+_offsetY+"\" a=\""+_getAttachString()+"\"";
+        string attachString = "<tile k=\""+pKey+"\" t=\""+_type.ToString()+"\" x=\""+_offsetX.ToString(System.Globalization.CultureInfo.InvariantCulture)+"\" y=\""+_offsetY.ToString(System.Globalization.CultureInfo.InvariantCulture)+"\" a=\""+_getAttachString()+"\"";
         
         if(_elements.Count > 0) {
             attachString += ">\n";

@@ -182,8 +182,8 @@ public class TrackData {
 
         foreach(System.Xml.XmlNode tileNode in node.SelectNodes("tiles/tile")) {
             elementType = tileNode.Attributes.GetNamedItem("t").InnerText;
-            elementX = System.Convert.ToSingle(tileNode.Attributes.GetNamedItem("x").InnerText);
-            elementY = System.Convert.ToSingle(tileNode.Attributes.GetNamedItem("y").InnerText);
+            elementX = System.Convert.ToSingle(tileNode.Attributes.GetNamedItem("x").InnerText, System.Globalization.CultureInfo.InvariantCulture);
+            elementY = System.Convert.ToSingle(tileNode.Attributes.GetNamedItem("y").InnerText, System.Globalization.CultureInfo.InvariantCulture);
             
             tile = new TileData(ConstantsGameplay.stringToTileType(elementType),elementX, elementY);
             
@@ -199,10 +199,10 @@ public class TrackData {
             //game elements that might have been added.
             foreach(System.Xml.XmlNode subNode in tileNode.SelectNodes("ged")) {
                 elementType = subNode.Attributes.GetNamedItem("t").InnerText;
-                elementX = System.Convert.ToSingle(subNode.Attributes.GetNamedItem("x").InnerText);
-                elementY = System.Convert.ToSingle(subNode.Attributes.GetNamedItem("y").InnerText);
+                elementX = System.Convert.ToSingle(subNode.Attributes.GetNamedItem("x").InnerText, System.Globalization.CultureInfo.InvariantCulture);
+                elementY = System.Convert.ToSingle(subNode.Attributes.GetNamedItem("y").InnerText, System.Globalization.CultureInfo.InvariantCulture);
                 elementL = System.Convert.ToInt16(subNode.Attributes.GetNamedItem("l").InnerText);
-                elementP = System.Convert.ToSingle(subNode.Attributes.GetNamedItem("p").InnerText);
+                elementP = System.Convert.ToSingle(subNode.Attributes.GetNamedItem("p").InnerText, System.Globalization.CultureInfo.InvariantCulture);
 
                 if(subNode.Attributes.GetNamedItem("d") != null) {
                     elementD = subNode.Attributes.GetNamedItem("d").InnerText;

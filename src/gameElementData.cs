@@ -36,9 +36,9 @@ public class GameElementData
 		// output. For example, per 0.4567 becomes 0.45.
 		_normalizeValues();
 		
-		// The numbers are written with the current culture's float formatting, and the string data
-		// is inserted without escaping.
-		string		saveString		= "<ged t=\""+_type.ToString()+"\" p=\""+_per+"\" l=\""+_lane+"\" x=\""+_offsetX+"\" y=\""+_offsetY+"\" d=\""+_stringData+"\"/>\n";
+		// The numbers are written with the invariant culture, as TrackData reads them, and the
+		// string data is inserted without escaping.
+		string		saveString		= "<ged t=\""+_type.ToString()+"\" p=\""+_per.ToString(System.Globalization.CultureInfo.InvariantCulture)+"\" l=\""+_lane+"\" x=\""+_offsetX.ToString(System.Globalization.CultureInfo.InvariantCulture)+"\" y=\""+_offsetY.ToString(System.Globalization.CultureInfo.InvariantCulture)+"\" d=\""+_stringData+"\"/>\n";
 		return saveString;
 	}
 	

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
@@ -58,4 +59,20 @@ public class ScreenMendTests
 		Assert.Equal("2000", session.saved("int_total_coins"));
 	}
 
+	[Fact]
+	public void commaDecimalDeviceReadsAndWritesTheTracksDotNumbers()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			System.Xml.XmlDocument xml = new System.Xml.XmlDocument();
+			xml.LoadXml(UnityEngine.Resources.Load<UnityEngine.TextAsset>("Data/Levels/danville/coin_1").text);
+			TrackData track = new TrackData();
+			track.parseSaveXML(xml);
+			Assert.Equal(0.3f, track.tiles[2].elements[0].per);
+			Assert.Contains("p=\"0.3\"", track.getSaveXMLString());
+		}
+		finally { CultureInfo.CurrentCulture = culture; }
+	}
 }
