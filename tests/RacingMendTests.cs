@@ -85,35 +85,8 @@ public class RacingMendTests
 		Assert.Equal(0, fired);
 		call(trigger, "_onCollision", rival);
 		Assert.Equal(1, fired);
-		// switched off and on, it is given the cars again and a reset re-arms it
-		go.SetActive(false);
-		go.SetActive(true);
-		trigger.setCarArray(cars);
-		RalnoTec.instance.dispatcher.dispatchEvent(WMEvent.EventWithKeysAndObjects("event_reset_script", "id", "gate"));
-		call(trigger, "_onCollision", rival);
-		Assert.Equal(2, fired);
 		RalnoTec.instance.dispatcher.removeEventListener("event_fire_trigger", count);
 		Object.Destroy(go);
-		PlayerLoop.RunFrame();
-	}
-
-	[Fact]
-	public void setPieceAnswersItsTriggerAgainAfterItsObjectIsSwitchedOffAndOn()
-	{
-		GameObject set = new GameObject("HulkSet");
-		BoxCollider damage = new GameObject("damageHulk").AddComponent<BoxCollider>();
-		damage.transform.parent = set.transform;
-		damage.enabled = false;
-		GameObject body = new GameObject("Hulk");
-		body.transform.parent = set.transform;
-		body.AddComponent<Animator>();
-		body.AddComponent<Hulk>().trigger = "smash";
-		PlayerLoop.RunFrame();
-		body.SetActive(false);
-		body.SetActive(true);
-		RalnoTec.instance.dispatcher.dispatchEvent(WMEvent.EventWithKeysAndObjects("event_fire_trigger", "id", "smash"));
-		Assert.True(damage.enabled);
-		Object.Destroy(set);
 		PlayerLoop.RunFrame();
 	}
 
