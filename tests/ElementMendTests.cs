@@ -6,8 +6,6 @@ using Xunit;
 [Collection("game")]
 public class ElementMendTests
 {
-	const BindingFlags ANY = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
-
 	public ElementMendTests() { RulesTests.boot(); }
 
 	[Fact]
@@ -31,7 +29,7 @@ public class ElementMendTests
 	{
 		Element tray = new Element(WMUtils.dictionaryFromStringsandValues("id", "displayTray", "rotY", 100f));
 		WorldUI ui = RulesTests.make<WorldUI>("_flagAllowRotation", true, "_timerTarget", new WMData(), "_displayTray", tray, "_displayRotation", 285f);
-		MethodInfo input = typeof(WorldUI).GetMethod("_onEventInput", ANY);
+		MethodInfo input = typeof(WorldUI).GetMethod("_onEventInput", RulesTests.ANY);
 		WMPointer pointer = new WMPointer("test", 0);
 		// press and move before any frame has recorded the drag's frame time
 		input.Invoke(ui, new object[] { "input_mouse", INPUT_PHASE.DOWN, pointer });

@@ -7,13 +7,11 @@ using Xunit;
 [Collection("game")]
 public class RacingMendTests
 {
-	const BindingFlags ANY = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
-
 	public RacingMendTests() { RulesTests.boot(); }
 
 	static object call(object pObject, string pMethod, params object[] pArgs)
 	{
-		return pObject.GetType().GetMethod(pMethod, ANY).Invoke(pObject, pArgs);
+		return pObject.GetType().GetMethod(pMethod, RulesTests.ANY).Invoke(pObject, pArgs);
 	}
 
 	/// <summary>Sets an enum field of the game's own (internal) enums by its value's name.</summary>

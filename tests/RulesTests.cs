@@ -8,7 +8,7 @@ using Xunit;
 [Collection("game")]
 public class RulesTests
 {
-	const BindingFlags ANY = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
+	internal const BindingFlags ANY = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
 
 	public RulesTests() { boot(); }
 
