@@ -105,14 +105,14 @@ public class NativeBridge
 
 	private static void _prepareTile(string pZoneId)
 	{
-		int paddingway = (int) (ConstantsApp.STAGE_WIDTH * 0.01f);
+		int paddingX = (int) (ConstantsApp.STAGE_WIDTH * 0.01f);
 		// Tablets reporting under 200 dpi put the tile at 60% of the stage height, all other
 		// devices at 40%.
-		int paddinggy = (int) (ConstantsApp.STAGE_HEIGHT * (Screen.dpi < 200 && ConstantsApp.isAndroidTablet ? 0.6f : 0.4f));
+		int paddingY = (int) (ConstantsApp.STAGE_HEIGHT * (Screen.dpi < 200 && ConstantsApp.isAndroidTablet ? 0.6f : 0.4f));
 		// The tile is square: 72 on Android tablets, 57 elsewhere.
-		int sizeway = ConstantsApp.isAndroidTablet ? 72 : 57;
-		int sizegy = sizeway;
-		MoPubHelper.CreateBanner(pZoneId, MNMoPubAdPlacement.Custom, MNMoPubBannerType.Custom, _keywords, paddinggy, paddingway, sizeway, sizegy);
+		int sizeX = ConstantsApp.isAndroidTablet ? 72 : 57;
+		int sizeY = sizeX;
+		MoPubHelper.CreateBanner(pZoneId, MNMoPubAdPlacement.Custom, MNMoPubBannerType.Custom, _keywords, paddingY, paddingX, sizeX, sizeY);
 	}
 	
 	private static void _prepareAd(string pZoneId)
