@@ -342,25 +342,25 @@ public class DataManager
 		// The first child is taken as the save_data root, so the document must have no XML
 		// declaration or other node before it.
 		XmlNode docElement = xmlDoc.FirstChild;
-		XmlNode intToPut;
+		XmlNode prefNode;
 
-		intToPut = docElement.SelectSingleNode("world");
-		_loadPrefFromXml(intToPut, "string_default_world", "string_pref_world");
+		prefNode = docElement.SelectSingleNode("world");
+		_loadPrefFromXml(prefNode, "string_default_world", "string_pref_world");
 
-		intToPut = docElement.SelectSingleNode("character");
-		_loadPrefFromXml(intToPut, "string_default_char", "string_pref_char");
+		prefNode = docElement.SelectSingleNode("character");
+		_loadPrefFromXml(prefNode, "string_default_char", "string_pref_char");
 
-		intToPut = docElement.SelectSingleNode("car");
-		_loadPrefFromXml(intToPut, "string_default_car", "string_pref_car");
+		prefNode = docElement.SelectSingleNode("car");
+		_loadPrefFromXml(prefNode, "string_default_car", "string_pref_car");
 
-		intToPut = docElement.SelectSingleNode("perk1");
-		_loadPrefFromXml(intToPut, "string_default_perk_1", "string_pref_perk_1");
+		prefNode = docElement.SelectSingleNode("perk1");
+		_loadPrefFromXml(prefNode, "string_default_perk_1", "string_pref_perk_1");
 
-		intToPut = docElement.SelectSingleNode("perk2");
-		_loadPrefFromXml(intToPut, "string_default_perk_2", "string_pref_perk_2");
+		prefNode = docElement.SelectSingleNode("perk2");
+		_loadPrefFromXml(prefNode, "string_default_perk_2", "string_pref_perk_2");
 
-		intToPut = docElement.SelectSingleNode("perk3");
-		_loadPrefFromXml(intToPut, "string_default_perk_3", "string_pref_perk_3");
+		prefNode = docElement.SelectSingleNode("perk3");
+		_loadPrefFromXml(prefNode, "string_default_perk_3", "string_pref_perk_3");
 
 		xmlDoc = RalnoTec.instance.getObject("object_save_xml") as XmlDocument;
 		docElement = xmlDoc.FirstChild;
@@ -768,13 +768,13 @@ public class DataManager
 		RalnoTec.instance.setString("string_default_world", tempString);
 	}
 
-	private static void _parseTrackInfo(XmlNode n, Dictionary<string, TrackDefData> pWorldDict)
+	private static void _parseTrackInfo(XmlNode n, Dictionary<string, TrackDefData> pTrackDict)
 	{
-		List<AIDefData> p2 = new List<AIDefData>();
+		List<AIDefData> aiList = new List<AIDefData>();
 
 		string tempId = n.Attributes.GetNamedItem("id").InnerText;
 		string tempName = n.Attributes.GetNamedItem("n").InnerText;
-		string tempTutName = n.Attributes.GetNamedItem("t").InnerText;
+		string tempType = n.Attributes.GetNamedItem("t").InnerText;
 		string tempScene = n.Attributes.GetNamedItem("s").InnerText;
 		string tempEnv = n.Attributes.GetNamedItem("d").InnerText;
 		bool tempLock = n.Attributes.GetNamedItem("l").InnerText.Equals("true");
@@ -782,7 +782,7 @@ public class DataManager
 		string tempCarId;
 		string tempCarName;
 
-		List<int> f = new List<int>();
+		List<int> fistsReq = new List<int>();
 
 		// Fist thresholds f1 to f3 are each optional and are appended in order when present. If f1
 		// is missing, f2 moves into index 0, so the list index does not always match the attribute
@@ -793,7 +793,7 @@ public class DataManager
 			{
 				if (n.Attributes.GetNamedItem("f" + ( fist + 1 )) != null)
 				{
-					f.Add(int.Parse(n.Attributes.GetNamedItem("f" + ( fist + 1 )).InnerText));
+					fistsReq.Add(int.Parse(n.Attributes.GetNamedItem("f" + ( fist + 1 )).InnerText));
 				}
 			}
 		}
@@ -803,15 +803,15 @@ public class DataManager
 			tempCarId = n2.Attributes.GetNamedItem("c").InnerText;
 			tempCarName = n2.Attributes.GetNamedItem("p").InnerText;
 
-			p2.Add(new AIDefData(tempCarName, tempCarId));
+			aiList.Add(new AIDefData(tempCarName, tempCarId));
 		}
 
 		// The fists earned value starts at 0 here; loadPlayerPreferences replaces it, with -1 when
 		// the save has no entry.
-		TrackDefData tempTrackData = new TrackDefData(tempId, tempName, tempTutName, tempScene, tempEnv, tempLock, p2, f, 0);
+		TrackDefData tempTrackData = new TrackDefData(tempId, tempName, tempType, tempScene, tempEnv, tempLock, aiList, fistsReq, 0);
 
 
-		pWorldDict.Add(tempId, tempTrackData);
+		pTrackDict.Add(tempId, tempTrackData);
 	}
 
 	private static void _parseCharacterInformationXml()
@@ -875,8 +875,8 @@ public class DataManager
 				tempStats.Add(new StatDefData(tempType, tempAmount, string.Empty));
 			}
 
-			CarDefData charData = new CarDefData(tempId, tempName, tempStats, tempLock);
-			_carDict.Add(tempId, charData);
+			CarDefData carData = new CarDefData(tempId, tempName, tempStats, tempLock);
+			_carDict.Add(tempId, carData);
 		}
 
 		RalnoTec.instance.setObject("object_car_dict", _carDict);
@@ -895,7 +895,7 @@ public class DataManager
 
 		string tempId;
 		string tempName;
-		string tempPath;
+		string tempSubtitle;
 		List<StatDefData> tempStats;
 		bool tempLock;
 		string tempDescription;
@@ -906,7 +906,7 @@ public class DataManager
 		{
 			tempId = perkNode.Attributes.GetNamedItem("id").InnerText;
 			tempName = perkNode.Attributes.GetNamedItem("n").InnerText;
-			tempPath = perkNode.Attributes.GetNamedItem("t").InnerText;
+			tempSubtitle = perkNode.Attributes.GetNamedItem("t").InnerText;
 			tempStats = new List<StatDefData>();
 			tempLock = (perkNode.Attributes.GetNamedItem("l").InnerText.Equals("true"));
 			tempDescription = perkNode.Attributes.GetNamedItem("d").InnerText;
@@ -929,7 +929,7 @@ public class DataManager
 				tempStats.Add(new StatDefData(tempType, tempAmount, tempExtra));
 			}
 
-			PerkDefData perkData = new PerkDefData(tempId, tempName, tempPath, tempStats, tempDescription, tempCategory, tempLock);
+			PerkDefData perkData = new PerkDefData(tempId, tempName, tempSubtitle, tempStats, tempDescription, tempCategory, tempLock);
 
 			_perkDict.Add(tempId, perkData);
 		}
