@@ -580,9 +580,9 @@ public class DataManager
 
 		// Perk bonuses for one stat are capped at 6 after summing both perks. For example, perks
 		// giving speed 4 and 3 yield 6, not 7. Base car stats are not capped.
-		if (retVal > 6)
+		if (retVal > ConstantsGameplay.MAX_STAT)
 		{
-			retVal = 6;
+			retVal = ConstantsGameplay.MAX_STAT;
 		}
 
 		return retVal;
