@@ -491,12 +491,12 @@ public class Main : MonoBehaviour {
 				NativeBridge.CloseMoPubBanner(ConstantsApp.bannerTitleScreen);
 
 				// A missing "flagTutorial" key counts as false and leads to the garage.
-				bool flagTuttorial = false;
+				bool flagTutorial = false;
 				if (pEvent.data.ContainsKey("flagTutorial")) {
-					flagTuttorial = (bool)pEvent.data["flagTutorial"];
+					flagTutorial = (bool)pEvent.data["flagTutorial"];
 				}
 				
-				if (flagTuttorial) {
+				if (flagTutorial) {
 					_ui.changeScreenTo("screen_gameplay", true);
 					_unpause(new PauseCases[] { PauseCases.PAUSE_SCREEN, PauseCases.OPTIONS_SCREEN, PauseCases.TUTORIAL_SCREEN });
 					
