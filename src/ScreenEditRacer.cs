@@ -62,7 +62,7 @@ public class ScreenEditRacer : ScreenMainUI
 		// display
 		_cupSelected = RalnoTec.instance.getBool("bool_cup_selected");
 		
-		_backFrame =  _leftTray.addElement(new Element(WMUtils.dictionaryFromStringsandValues(new object[] {"id", "BackFrame", "x", 1f, "y", ConstantsApp.VIEW_H-2.75f, "scale", 0.8f}))) as Element;
+		_backFrame =  _leftTray.addElement(new Element(WMUtils.dictionaryFromStringsandValues(new object[] {"id", "BackFrame", "x", 1f, "y", ConstantsApp.VIEW_H-2.75f, "scale", 0.8f})));
 		
 		// back frame
 		_backFrame.addElement(new Element(WMUtils.dictionaryFromStringsandValues(new object[]{"asset", "Prefabs/UI/XD_frames/UILongMechArm2", "x", 2f})));
@@ -110,7 +110,7 @@ public class ScreenEditRacer : ScreenMainUI
 		}
 		
 		// option frame
-		_optionFrame = _leftTray.addElement(new Element(WMUtils.dictionaryFromStringsandValues(new object[] {"id", "OptionFrame", "x", 0f, "y", -ConstantsApp.VIEW_H+2.9f}))) as Element;
+		_optionFrame = _leftTray.addElement(new Element(WMUtils.dictionaryFromStringsandValues(new object[] {"id", "OptionFrame", "x", 0f, "y", -ConstantsApp.VIEW_H+2.9f})));
 		
 		// option frame SUBFRAME
 		_optionFrame.addElement(new Element(WMUtils.dictionaryFromStringsandValues(new object[] {"asset", "Prefabs/UI/XD_frames/UILongMechArm1", "x", 5.1f, "scale", 0.9f})));
@@ -159,13 +159,13 @@ public class ScreenEditRacer : ScreenMainUI
 		
 		// fist buttons
 		_raceButtons = new List<ButtonBase>();
-		_raceTray = _rightTray.addElement(new Element(WMUtils.dictionaryFromStringsandValues(new object[] {"id", "race_tray", "x", _traySlideInPosX, "y", trayPos}))) as Element;
+		_raceTray = _rightTray.addElement(new Element(WMUtils.dictionaryFromStringsandValues(new object[] {"id", "race_tray", "x", _traySlideInPosX, "y", trayPos})));
 		
 		// attach subtitle element
-		_selectionFrame = _raceTray.addElement(new Element(WMUtils.dictionaryFromStringsandValues(new object[] {"asset", "Prefabs/UI/misc/SubTitleFrame", "x", _cupSelected ? -0.8f : 1f, "y", -2.25f}))) as Element;
+		_selectionFrame = _raceTray.addElement(new Element(WMUtils.dictionaryFromStringsandValues(new object[] {"asset", "Prefabs/UI/misc/SubTitleFrame", "x", _cupSelected ? -0.8f : 1f, "y", -2.25f})));
 		
 		// cover
-		_selectionCover = _raceTray.addElement(new Element(WMUtils.dictionaryFromStringsandValues(new object[] {"asset", "Prefabs/UI/misc/SubTitleFrame", "x", _cupSelected ? 7.1f : 8.9f, "y", _selectionFrame.pos.y, "z", -0.5f, "scaleX", 1.1, "scaleY", 1.1, "scaleZ", -1.1}))) as Element;
+		_selectionCover = _raceTray.addElement(new Element(WMUtils.dictionaryFromStringsandValues(new object[] {"asset", "Prefabs/UI/misc/SubTitleFrame", "x", _cupSelected ? 7.1f : 8.9f, "y", _selectionFrame.pos.y, "z", -0.5f, "scaleX", 1.1, "scaleY", 1.1, "scaleZ", -1.1})));
 		
 		ButtonFlip	button	= null;
 		
@@ -379,7 +379,7 @@ public class ScreenEditRacer : ScreenMainUI
 		{
 			if(icon != string.Empty)
 			{
-				Element element = pButton.addElement(new SpriteElement(WMUtils.dictionaryFromStringsandValues(new object[] {"asset", icon, "sprite", pic, "x", posX, "y", posY, "z", -0.25f, "rotZ", rot}))) as Element;
+				Element element = pButton.addElement(new SpriteElement(WMUtils.dictionaryFromStringsandValues(new object[] {"asset", icon, "sprite", pic, "x", posX, "y", posY, "z", -0.25f, "rotZ", rot})));
 				(element.root.GetComponent("tk2dSprite") as tk2dSprite).color = new Color(0.4f, 0.4f, 0.4f, 1f);
 			}
 			
@@ -756,11 +756,11 @@ public class ScreenEditRacer : ScreenMainUI
 			// do the deselected state
 			if(_selectedButton != null)
 			{
-				_checkForSelectedButton(_selectedButton as ButtonBase, button);
+				_checkForSelectedButton(_selectedButton, button);
 			}
 			
 			// do the selected state
-			_checkForSelectedButton(button as ButtonBase, button);
+			_checkForSelectedButton(button, button);
 			
 			// selection
 			_selectedButton = button;
@@ -925,7 +925,7 @@ public class ScreenEditRacer : ScreenMainUI
 		// of 30 gives 0.5, which halves the fill bar's width. Casting to float keeps it from being
 		// integer division.
 		float progress = ((float)fist_race + (float)fist_chal) / ConstantsApp.TOTAL_FISTS_PER_WORLD;
-		Element innerBar = pButton.addElement(new Element(WMUtils.dictionaryFromStringsandValues(new object[] {"asset", "Prefabs/UI/icons/worlds/progress/UIProgressFill", "scaleX", progress, "x", -1.04f, "y", 3.85f, "z", -0.29f}))) as Element;
+		Element innerBar = pButton.addElement(new Element(WMUtils.dictionaryFromStringsandValues(new object[] {"asset", "Prefabs/UI/icons/worlds/progress/UIProgressFill", "scaleX", progress, "x", -1.04f, "y", 3.85f, "z", -0.29f})));
 		
 		// cap
 		float widthOffset = innerBar.rootBounds.x + 0.01f;

@@ -32,7 +32,7 @@ public class ScreenOptions : ScreenBase
     protected override void _buildScreen(Dictionary<string, object> pDict)
     {
         // The tray starts at a tenth of its size so that _openScreen can grow it into view.
-        _tray = (Element) addElement(new Element(WMUtils.dictionaryFromStringsandValues(
+        _tray = addElement(new Element(WMUtils.dictionaryFromStringsandValues(
                 "id", "tray",
                 "scaleX", .1f,
                 "scaleY", .1f,

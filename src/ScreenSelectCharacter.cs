@@ -43,7 +43,7 @@ public class ScreenSelectCharacter : ScreenMainUI
 		m_titleFrame = _leftTray.addElement(new Element(WMUtils.dictionaryFromStringsandValues(
 						"asset" , "Prefabs/UI/misc/TitleFrame",
 						"x" , 3.5f, "y", -ConstantsApp.VIEW_H+1.5f
-						)))as Element;
+						)));
 		
 		m_titleFrame.addElement(new Element(WMUtils.dictionaryFromStringsandValues(
 			"asset" , "Prefabs/UI/fonts/headers/PickYourPlayer",
@@ -55,7 +55,7 @@ public class ScreenSelectCharacter : ScreenMainUI
 													"id" , "BackFrame",
 													"x" , 1.0f, "y", ConstantsApp.VIEW_H-3.75f,
 													"scale" , 0.8f
-													)))as Element;
+													)));
 		
 		m_backFrame.addElement(new Element(WMUtils.dictionaryFromStringsandValues(
 													"asset" , "Prefabs/UI/XD_frames/UILongMechArm2",
@@ -132,7 +132,7 @@ public class ScreenSelectCharacter : ScreenMainUI
 		m_selectionFrame = _rightTray.addElement(new Element(WMUtils.dictionaryFromStringsandValues(
 			"asset" , "Prefabs/UI/misc/SubTitleFrame",
 			"x" , -4.9f, "y" , -ConstantsApp.VIEW_H+1.75f
-		)))as Element;
+		)));
 
 		// create the character name
 		m_characterDisplay = m_selectionFrame.addElement(new TextElement(WMUtils.dictionaryFromStringsandValues(
@@ -179,7 +179,7 @@ public class ScreenSelectCharacter : ScreenMainUI
 			"scaleX" , -1f 
 		)));
 
-		(m_leftArrowButton as ButtonBase).setScale(0.6f,0.6f,0.6f);
+		m_leftArrowButton.setScale(0.6f,0.6f,0.6f);
 		
 		// right arrow 
 		m_rightArrowButton = _rightTray.addElement(new ButtonBase(_tween , WMUtils.dictionaryFromStringsandValues(
@@ -202,7 +202,7 @@ public class ScreenSelectCharacter : ScreenMainUI
 			"order" , -1
 		)));
 
-		(m_rightArrowButton as ButtonBase).setScale(0.6f,0.6f,0.6f);
+		m_rightArrowButton.setScale(0.6f,0.6f,0.6f);
 
 		// The book opens on its first page, so paging left cannot start enabled.
 		m_leftArrowButton.disable();
@@ -227,8 +227,8 @@ public class ScreenSelectCharacter : ScreenMainUI
 
 		// event listeners
 		m_backButton.dispatcher.addEventListener(ButtonBase.CLICK, _onButtonBackClick);
-		(m_leftArrowButton as ButtonBase).dispatcher.addEventListener(ButtonBase.CLICK , _onButtonLeftClick );
-		(m_rightArrowButton as ButtonBase).dispatcher.addEventListener(ButtonBase.CLICK , _onButtonRightClick );
+		m_leftArrowButton.dispatcher.addEventListener(ButtonBase.CLICK , _onButtonLeftClick );
+		m_rightArrowButton.dispatcher.addEventListener(ButtonBase.CLICK , _onButtonRightClick );
 	}
 	
 	public override void dispose()
@@ -358,8 +358,8 @@ public class ScreenSelectCharacter : ScreenMainUI
 
 					// Disabled only once the first page is reached; any page move leaves room to
 					// go back right.
-					if(m_book.isOnFirstPage()) (m_leftArrowButton as ButtonBase).disable();
-					(m_rightArrowButton as ButtonBase).enable();
+					if(m_book.isOnFirstPage()) m_leftArrowButton.disable();
+					m_rightArrowButton.enable();
 				}
 				break;
 		}
@@ -376,8 +376,8 @@ public class ScreenSelectCharacter : ScreenMainUI
 
 					// Mirrors the left arrow: disabled only on the last page, and the left arrow
 					// becomes usable again.
-					if(m_book.isOnLastPage()) (m_rightArrowButton as ButtonBase).disable();
-					(m_leftArrowButton as ButtonBase).enable();
+					if(m_book.isOnLastPage()) m_rightArrowButton.disable();
+					m_leftArrowButton.enable();
 				}
 				break;
 		}
@@ -405,7 +405,7 @@ public class ScreenSelectCharacter : ScreenMainUI
 
 			// Checked before the selection test, so a locked button can never become the
 			// selection.
-			if( (sender as ButtonFlip).locked )
+			if( sender.locked )
 			{
 				// if we are locked, dispatch the flow
 				_onButtonLockClick(dict , sender);
