@@ -457,8 +457,7 @@ public class ScreenSelectCar : ScreenMainUI
     private float _getSelectionCoverXFromCarType(CAR_TYPE pType)
     {
         // The cover rest position is 3 for every car type. The argument is not used.
-        float temp = 3f;
-        return temp;
+        return 3f;
     }
 
     private void _doCoverIn(string pCarName)

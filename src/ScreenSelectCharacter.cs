@@ -481,9 +481,7 @@ public class ScreenSelectCharacter : ScreenMainUI
 	/// </summary>
 	private float _getSelectionCoverXFromPlayerType(PLAYER_TYPE pType)
 	{
-		float x = 3.0f;
-
-		return x;
+		return 3.0f;
 	}
 
 	/// <summary>

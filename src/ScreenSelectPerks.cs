@@ -1449,9 +1449,7 @@ public class ScreenSelectPerks : ScreenMainUI
     {
         // This returns the same x for every perk type, so the cover always rests at x 3 when it is
         // away.
-        float posX = 3f;
-
-        return posX;
+        return 3f;
     }
 
     private void _doCoverIn()
