@@ -495,21 +495,21 @@ public class ScreenEditRacer : ScreenMainUI
 		float delay = 0f;
 		float interval = 0.1f;
 		
-		float yScale = 1f;
+		float xScale = 1f;
 		for(int i = 0; i < _raceButtons.Count; i++)
 		{
 			if(_selectedButton == _raceButtons[i])
 			{
-				yScale = -1f;
+				xScale = -1f;
 			}
 			else
 			{
-				yScale = 1f;
+				xScale = 1f;
 			}
 			
 			// The selected button grows back to scaleX -1 rather than 1, so it stays flipped after
 			// the tray slides in.
-			_tween.tween(_raceButtons[i].renderable, 0.2f, WMTweener.tweenDict(new object[] {"scaleX", yScale, "scaleY", 1f}), true, "quad", delay, "def");
+			_tween.tween(_raceButtons[i].renderable, 0.2f, WMTweener.tweenDict(new object[] {"scaleX", xScale, "scaleY", 1f}), true, "quad", delay, "def");
 			
 			// The delay rises once per pair, so the two buttons in a row pop in together. Buttons
 			// 0 and 1 start at 0, 2 and 3 at 0.1, and so on.
