@@ -215,7 +215,7 @@ public class ScreenEditRacer : ScreenMainUI
 		else
 		{
 			int totalButtons = 4;
-			int numberOfPages = priTrackDataDict.Count;
+			int numberOfItems = priTrackDataDict.Count;
 			PROPERTY prop = ConstantsGameplay.xmlStringToProperty(worldDataDict[_selectedWorldId].id);
 			
 			switch(prop)
@@ -223,11 +223,11 @@ public class ScreenEditRacer : ScreenMainUI
 				case PROPERTY.PHINEAS_AND_FERB:
 					// Phineas and Ferb gives the book a fixed item count of 8 instead of the
 					// number of its tracks.
-					numberOfPages = 8;
+					numberOfItems = 8;
 					break;
 			}
 			
-			_book = new Book(_tween, WMUtils.dictionaryFromStringsandValues(new object[] {"id", "book", "numberOfItems", numberOfPages, "rowsPerPage", totalButtons, "colsPerPage", 2, "pageSpacing", 2.75f, "pageInPosX", _traySlideInPosX, "pageOutPosX", 5.6, "frameOffsetX", 0.7f}));
+			_book = new Book(_tween, WMUtils.dictionaryFromStringsandValues(new object[] {"id", "book", "numberOfItems", numberOfItems, "rowsPerPage", totalButtons, "colsPerPage", 2, "pageSpacing", 2.75f, "pageInPosX", _traySlideInPosX, "pageOutPosX", 5.6, "frameOffsetX", 0.7f}));
 			_rightTray.addElement(_book);
 			
 			foreach(TrackDefData trackData in priTrackDataDict.Values)
