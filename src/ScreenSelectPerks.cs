@@ -154,9 +154,9 @@ public class ScreenSelectPerks : ScreenMainUI
                         "x", (j == 0) ? _pageInPosX : _pageOutPosX,
                         "y", -ConstantsApp.VIEW_H + 4.25f))));
 
-            // key keeps the row y of the last placed button, and the mech-arm frame added after
+            // rowY keeps the row y of the last placed button, and the mech-arm frame added after
             // the loop is placed relative to it.
-            float key = 0;
+            float rowY = 0;
             string val = string.Empty;
 
             int i = 0;
@@ -181,14 +181,14 @@ public class ScreenSelectPerks : ScreenMainUI
 
                 // Integer division gives the row: with 3 columns, i = 0..2 is row 0, i = 3..5 is
                 // row 1 (y = 2.3), and so on up to 4 rows.
-                key = Mathf.Floor((float)(i / numPerksPerTrayV)) * _pageSpacing;
+                rowY = Mathf.Floor((float)(i / numPerksPerTrayV)) * _pageSpacing;
 
                 ButtonFlip perkButton = new ButtonFlip(
                     _tween,
                     WMUtils.dictionaryFromStringsandValues(
                         "asset", "Prefabs/UI/XD_buttons/UIButtonSmallWR",
                         "x", perkButtonX,
-                        "y", key,
+                        "y", rowY,
                         "dispatchData", WMUtils.dictionaryFromStringsandValues(
                             "perkData", pDics[val])));
 
@@ -249,7 +249,7 @@ public class ScreenSelectPerks : ScreenMainUI
                 WMUtils.dictionaryFromStringsandValues(
                     "asset", "Prefabs/UI/XD_frames/UILongMechArm1",
                     "x", -0.1f,
-                    "y", key + 1.5f,
+                    "y", rowY + 1.5f,
                     "scaleX", -0.9f,
                     "scaleY", 0.9f,
                     "scaleZ", 0.9f)));
