@@ -157,7 +157,7 @@ public class ScreenSelectPerks : ScreenMainUI
             // rowY keeps the row y of the last placed button, and the mech-arm frame added after
             // the loop is placed relative to it.
             float rowY = 0;
-            string val = string.Empty;
+            string perkId = string.Empty;
 
             int i = 0;
 
@@ -175,7 +175,7 @@ public class ScreenSelectPerks : ScreenMainUI
                     break;
                 }
 
-                val = pStrings[index];
+                perkId = pStrings[index];
 
                 float perkButtonX = perkStartX + ((i % numPerksPerTrayV) * _pageSpacing);
 
@@ -190,7 +190,7 @@ public class ScreenSelectPerks : ScreenMainUI
                         "x", perkButtonX,
                         "y", rowY,
                         "dispatchData", WMUtils.dictionaryFromStringsandValues(
-                            "perkData", pDics[val])));
+                            "perkData", pDics[perkId])));
 
                 perkButton.setScale(0.8f, 0.8f, 0.8f);
 
@@ -198,11 +198,11 @@ public class ScreenSelectPerks : ScreenMainUI
 
                 List<tk2dSprite> icons = null;
 
-                icons = _setButtonIconAndDispatch(perkButton, pDics[val]);
+                icons = _setButtonIconAndDispatch(perkButton, pDics[perkId]);
 
                 // The slot-1 button is flipped to its selected side at build time, the same state
                 // that _checkForSelectedButton toggles later.
-                if (_selectedPerk1Id == val)
+                if (_selectedPerk1Id == perkId)
                 {
                     perkButton.renderable.scaleX = -1;
                     perkButton.renderable.rotationY = 180f;
@@ -212,7 +212,7 @@ public class ScreenSelectPerks : ScreenMainUI
 
                     _selectedPerkIcons1 = icons;
                 }
-                if (_selectedPerk2Id == val)
+                if (_selectedPerk2Id == perkId)
                 {
                     _selectedPerkButton2 = perkButton;
 
@@ -231,7 +231,7 @@ public class ScreenSelectPerks : ScreenMainUI
 
                 // The "none" perk button is kept only as a target for the trash button and for
                 // empty picks. It is never shown or clickable.
-                if (val == "id_perk_0")
+                if (perkId == "id_perk_0")
                 {
                     _noneButton = perkButton;
                     _noneButton.disable();
