@@ -105,8 +105,8 @@ public class ScreenSelectWorld : ScreenMainUI {
     float numTotal = worldDict.Count;
     int numCols = 1;
     int numRows = 1;
-    float numPages = numRows * numCols;
-    int numTrays = Convert.ToInt32(Mathf.Ceil((numTotal+1)/numPages));
+    float numPerTray = numRows * numCols;
+    int numTrays = Convert.ToInt32(Mathf.Ceil((numTotal+1)/numPerTray));
     
     _worldTrays = new List<Element>();
     Vector3 left;
@@ -146,11 +146,11 @@ public class ScreenSelectWorld : ScreenMainUI {
       int index;
       string key = string.Empty;
       
-      for (int j = 0; j < numPages; j++) {
+      for (int j = 0; j < numPerTray; j++) {
         row = Mathf.Floor(j/numCols)*_pageSpacing;
         // Every tray but the last holds world buttons; the last always holds the cup button.
         if (i < numTrays-1) {
-          index = Convert.ToInt32(i*numPages + j);
+          index = Convert.ToInt32(i*numPerTray + j);
           // Stops before reading past worldList when a tray would hold more slots than worlds
           // remain.
           if (index == numTotal) {
