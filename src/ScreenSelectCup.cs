@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// Cup picker with three size buttons and a back button; in the shown code, no click handler does
+/// Cup picker with three size buttons and a back button; no click handler does
 /// anything yet.
 /// </summary>
 public class ScreenSelectCup : ScreenBase
