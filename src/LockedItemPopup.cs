@@ -214,7 +214,7 @@ public class LockedItemPopup : ScreenBase
 			{
 				// Example: 10000 per second at dt 0.016 is 160 coins this frame. The last step is
 				// clamped to the remaining cost, so the total deducted equals the cost.
-				int amount = (int)((float)_coinDepositDelta * dt);
+				int amount = (int)(_coinDepositDelta * dt);
 				if (amount >= _coinCost)
 				{
 					amount = _coinCost;
@@ -239,7 +239,7 @@ public class LockedItemPopup : ScreenBase
 
 	protected override void _openScreen()
 	{
-		_tween.tween(_tray.renderable, 0.2f, WMTweener.tweenDict("scaleX", 1f * (float)_scaleMultX, "scaleY", 1f * (float)_scaleMultY, "scaleZ", 1f), true, "quad").onComplete(_onOpenComplete);
+		_tween.tween(_tray.renderable, 0.2f, WMTweener.tweenDict("scaleX", 1f * _scaleMultX, "scaleY", 1f * _scaleMultY, "scaleZ", 1f), true, "quad").onComplete(_onOpenComplete);
 	}
 
 	protected override void _onOpenComplete(params object[] pParams)
