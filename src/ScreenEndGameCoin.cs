@@ -40,7 +40,7 @@ public class ScreenEndGameCoin : ScreenEndGame
 		string winLoseString = "Coin1";
 
 
-		TextElement wireframeText = null;
+		TextElement textElem = null;
 		// Two panels: coins at the center position and lap time at the right one, which starts at
 		// scale 0.
 		_endInfoArray = new Element[2];
@@ -49,10 +49,10 @@ public class ScreenEndGameCoin : ScreenEndGame
 		_endInfoArray[0] = new Element(WMUtils.dictionaryFromStringsandValues("id", "EndInfo0", "x", _infoXCenter, "y", _infoY, "z", -0.35f));
 		_endInfoArray[0].addElement(new SpriteElement(WMUtils.dictionaryFromStringsandValues("asset", "Prefabs/UI/sprites/edit_racer/Sprite", "sprite", winLoseString, "x", -1.3f, "y", -0.05f, "scale", 0.6f)));
 
-		wireframeText = new TextElement(WMUtils.dictionaryFromStringsandValues("asset", "Prefabs/UI/fonts/XDBlue_BigMacca", "text", _coins.ToString(), "x", 0.85f, "y", -0.25f, "scale", 0.5f));
-		_endInfoArray[0].addElement(wireframeText);
-		wireframeText = new TextElement(WMUtils.dictionaryFromStringsandValues("asset", "Prefabs/UI/fonts/XDBlue_BigMacca", "text", "coins", "x", 0.85f, "y", 0.25f, "scale", 0.35f));
-		_endInfoArray[0].addElement(wireframeText);
+		textElem = new TextElement(WMUtils.dictionaryFromStringsandValues("asset", "Prefabs/UI/fonts/XDBlue_BigMacca", "text", _coins.ToString(), "x", 0.85f, "y", -0.25f, "scale", 0.5f));
+		_endInfoArray[0].addElement(textElem);
+		textElem = new TextElement(WMUtils.dictionaryFromStringsandValues("asset", "Prefabs/UI/fonts/XDBlue_BigMacca", "text", "coins", "x", 0.85f, "y", 0.25f, "scale", 0.35f));
+		_endInfoArray[0].addElement(textElem);
 
 		
 		// info right

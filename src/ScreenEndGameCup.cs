@@ -99,7 +99,7 @@ public class ScreenEndGameCup : ScreenEndGame
 		string winLoseString = "Race";
 
 
-		TextElement wireframeText = null;
+		TextElement textElem = null;
 		SpriteElement otherSprite = null;
 		_endInfoArray = new Element[3];
 		
@@ -117,8 +117,8 @@ public class ScreenEndGameCup : ScreenEndGame
 		otherSprite.setSortingOrder(2);
 		_endInfoArray[1].addElement(otherSprite);
 		// Maximum is 3 points per world; e.g. with 4 worlds, "7 / 12".
-		wireframeText = new TextElement(WMUtils.dictionaryFromStringsandValues("asset", "Prefabs/UI/fonts/XDBlue_BigMacca", "text", "you earned\n" + pointsEarned + " points\n" + newCupPoints + " / " + (3*ConstantsApp.TOTAL_WORLDS), "x", 0.8f, "y", -0.05f, "scale", 0.3f));
-		_endInfoArray[1].addElement(wireframeText);
+		textElem = new TextElement(WMUtils.dictionaryFromStringsandValues("asset", "Prefabs/UI/fonts/XDBlue_BigMacca", "text", "you earned\n" + pointsEarned + " points\n" + newCupPoints + " / " + (3*ConstantsApp.TOTAL_WORLDS), "x", 0.8f, "y", -0.05f, "scale", 0.3f));
+		_endInfoArray[1].addElement(textElem);
 		
 		// info right
 		_endInfoArray[2] = new Element(WMUtils.dictionaryFromStringsandValues("id", "EndInfo1", "x", _infoXRight, "y", _infoY, "z", -0.35f, "scale", 0f));

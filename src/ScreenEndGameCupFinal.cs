@@ -98,7 +98,7 @@ public class ScreenEndGameCupFinal : ScreenEndGame
 		}
 		
 		
-		TextElement wireframeText = null;
+		TextElement textElem = null;
 		SpriteElement otherSprite = null;
 		_endInfoArray = new Element[1];
 		
@@ -128,10 +128,10 @@ public class ScreenEndGameCupFinal : ScreenEndGame
 			_endInfoArray[0].addElement(otherSprite);
 		}
 
-		wireframeText = new TextElement(WMUtils.dictionaryFromStringsandValues("asset", "Prefabs/UI/fonts/XDBlue_BigMacca", "text", _cupPoints.ToString(), "x", 0.85f, "y", -0.25f, "scale", 0.5f));
-		_endInfoArray[0].addElement(wireframeText);
-		wireframeText = new TextElement(WMUtils.dictionaryFromStringsandValues("asset", "Prefabs/UI/fonts/XDBlue_BigMacca", "text", "points", "x", 0.85f, "y", 0.25f, "scale", 0.35f));
-		_endInfoArray[0].addElement(wireframeText);
+		textElem = new TextElement(WMUtils.dictionaryFromStringsandValues("asset", "Prefabs/UI/fonts/XDBlue_BigMacca", "text", _cupPoints.ToString(), "x", 0.85f, "y", -0.25f, "scale", 0.5f));
+		_endInfoArray[0].addElement(textElem);
+		textElem = new TextElement(WMUtils.dictionaryFromStringsandValues("asset", "Prefabs/UI/fonts/XDBlue_BigMacca", "text", "points", "x", 0.85f, "y", 0.25f, "scale", 0.35f));
+		_endInfoArray[0].addElement(textElem);
 
 		
 		for (int i = 0; i < _endInfoArray.Length; i ++)
