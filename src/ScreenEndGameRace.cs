@@ -93,8 +93,8 @@ public class ScreenEndGameRace : ScreenEndGame {
 			_endInfoArray[0].addElement(new SpriteElement(WMUtils.dictionaryFromStringsandValues(new object[] {
 				"asset",	"Prefabs/UI/sprites/hud/SpritePlacement",
 				"sprite",	placeString,
-				"x",		00.9,
-				"y",		-00.09,
+				"x",		0.9,
+				"y",		-0.09,
 				"scaleX",	0.7f,
 				"scaleY",	0.7f
 			})));
