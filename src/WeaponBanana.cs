@@ -285,8 +285,8 @@ public class WeaponBanana : Weapon
 		// landing spot.
 		if(_main)
 		{
-			((Collider)_root.GetComponentInChildren<BoxCollider>()).enabled = false;
-			((Renderer)_root.GetComponentInChildren<MeshRenderer>()).enabled = false;
+			_root.GetComponentInChildren<BoxCollider>().enabled = false;
+			_root.GetComponentInChildren<MeshRenderer>().enabled = false;
 			_smokeParticles.Emit(10);			
 			
 			_scaleToHalfSize();

@@ -214,7 +214,7 @@ public class WeaponBottleRocketScripted : Weapon
 			
 			foreach(Renderer r in _root.GetComponentsInChildren<Renderer>())
 			{
-				if(((Renderer)r).name == "asset")
+				if(r.name == "asset")
 				{
 					r.enabled = false;
 				}
@@ -222,7 +222,7 @@ public class WeaponBottleRocketScripted : Weapon
 			
 			foreach(ParticleSystem p in _root.GetComponentsInChildren<ParticleSystem>())
 			{
-				if(((ParticleSystem)p).name == "explosion" || ((ParticleSystem)p).name == "smilies")
+				if(p.name == "explosion" || p.name == "smilies")
 				{
 					p.enableEmission = true;
 					p.Play();
