@@ -228,7 +228,7 @@ public class WMAssetManager {
 	}
 	
 	private bool _checkSavePathExists(string pPath, bool pCreate){
-		string[] splitpath = pPath.Split((char)'/');
+		string[] splitpath = pPath.Split('/');
 		
 		string currentPath = Application.persistentDataPath;
 		
