@@ -27,7 +27,7 @@ public class WMPoint : WMData {
 	/// <summary>
 	/// The angle is in degrees, measured from the x axis in the range -180 to 180.
 	/// </summary>
-	public float angle 	{ get{ return Mathf.Atan2(y,x)*(180/3.1415927f); } }
+	public float angle 	{ get{ return Mathf.Atan2(y,x)*(180/Mathf.PI); } }
 
 	public WMPoint clean() {
 		_x = Mathf.Round(_x*1000)/1000;
