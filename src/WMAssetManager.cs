@@ -254,11 +254,11 @@ public class WMAssetManager {
 		// Loads are complete when the loaded count reaches the total queued.
 		if(_filesLoaded >= _filesToLoad){
 			_filesLoadingCurrently = 0;
-			int lock_filesToLoad = _filesToLoad;
+			int filesToLoadBefore = _filesToLoad;
 			_dispatcher.dispatchEvent(WMEvent.EventWithKeysAndObjects(EVENT_ALL_LOAD_COMPLETE));
 			// The callback is removed only if listeners queued no new loads during the dispatch,
 			// so a chained load keeps it.
-			if(_callback != null && lock_filesToLoad == _filesToLoad){
+			if(_callback != null && filesToLoadBefore == _filesToLoad){
 				foreach(WMEventDispatcher.EventDelegate tCallback in _callback.GetInvocationList()) _dispatcher.removeEventListener(EVENT_ALL_LOAD_COMPLETE, tCallback);
 				_callback = null;
 			}
