@@ -139,8 +139,7 @@ public class WMUtils
 		// Hundredths, padded to two digits; 75.25 seconds gives "01:15.25".
 		int parts = Mathf.FloorToInt(pTime * 100);
 		
-		string sc = (mins < 10 ? "0" : string.Empty) + mins + ":" + (secs < 10 ? "0" : string.Empty) + secs + "." + (parts < 10 ? "0" : string.Empty) + parts;
-		return sc;
+		return (mins < 10 ? "0" : string.Empty) + mins + ":" + (secs < 10 ? "0" : string.Empty) + secs + "." + (parts < 10 ? "0" : string.Empty) + parts;
 	}
 
 	/*
@@ -149,36 +148,27 @@ public class WMUtils
 	
 	public static bool isAspect4x3()
 	{
-		var bol = false;
-		if(!bol) bol = ConstantsApp.ASPECT == ASPECT_RATIO.ASPECT_4X3;
-		return bol;
+		return ConstantsApp.ASPECT == ASPECT_RATIO.ASPECT_4X3;
 	}
 	
 	public static bool isAspect3x2()
 	{
-		var bol = false;
-		if(!bol) bol = ConstantsApp.ASPECT == ASPECT_RATIO.ASPECT_3X2;
-		return bol;
+		return ConstantsApp.ASPECT == ASPECT_RATIO.ASPECT_3X2;
 	}
 	
 	public static bool isAspect16x9()
 	{
-		var bol = false;
-		if(!bol) bol = ConstantsApp.ASPECT == ASPECT_RATIO.ASPECT_16X9;
-		return bol;
+		return ConstantsApp.ASPECT == ASPECT_RATIO.ASPECT_16X9;
 	}
 	
 	public static bool isIPad()
 	{
-		var bol = false;
-		return bol;
+		return false;
 	}
 	
 	public static bool isStandardDevice()
 	{
-		var bol = false;
-		bol = true;
-		return bol;	
+		return true;
 	}
 
 	/*
