@@ -39,11 +39,11 @@ public class TrackPiece : Element {
 		// A 90 or 270 rotation swaps the X and Z extents and offsets; 90 also flips the Z offset's
 		// sign, and 180 flips the X offset.
 		if(_render.rotationY == 90 || _render.rotationY == 270) {
-			float furlance = _boundsOX;
+			float tmpOX = _boundsOX;
 			float tmpX = _boundsX;
 			_boundsOX = _boundsOZ;
 			_boundsX = _boundsZ;
-			_boundsOZ = furlance;
+			_boundsOZ = tmpOX;
 			
 			if(_render.rotationY == 90) {
 				_boundsOZ *= -1;
