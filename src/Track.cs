@@ -392,14 +392,14 @@ public class Track : Element {
 	
 	public void rebuildTrack() {
 		// Children are collected first so the transform is not changed while it is being iterated.
-		List<GameObject> donkey = new List<GameObject>();
+		List<GameObject> childObjects = new List<GameObject>();
 		foreach(Transform obj in _trackRoot.rootTransform) {
-			donkey.Add(obj.gameObject);
+			childObjects.Add(obj.gameObject);
 		}
-		foreach(GameObject elem in donkey) {
+		foreach(GameObject elem in childObjects) {
 			GameObject.Destroy(elem);
 		}
-		donkey = null;
+		childObjects = null;
 		
 		//Destroy all the gameElements
 		RalnoTec.instance.dispatcher.dispatchEvent(
