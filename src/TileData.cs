@@ -211,13 +211,13 @@ public class TileData {
     /// 
     /// basically find me an open node they can attach to
     /// </summary>
-    /// <param name="plane">
+    /// <param name="pLane">
     /// <pram>
-    public AttachNode getNodeAtLane(int plane) {
+    public AttachNode getNodeAtLane(int pLane) {
         // Each lane tries its own side first, then forward, then the other side, then any node on
         // the same level; nodes with offsetY not 0 are never returned.
         AttachNode match = null;
-        switch(plane) {
+        switch(pLane) {
         case 1:
             match = _findLeftNode();
             if(match == null) {
