@@ -380,21 +380,21 @@ public class EditorCursor : Element
 
     private void _raycastMouse()
     {
-        Ray pRay = Camera.main.ScreenPointToRay(Input.mousePosition);
-        if(Physics.Raycast(pRay))
+        Ray cRay = Camera.main.ScreenPointToRay(Input.mousePosition);
+        if(Physics.Raycast(cRay))
         {
-            RaycastHit[] pHits = Physics.RaycastAll(pRay);
-            for (int j = 0; j < pHits.Length; j++)
+            RaycastHit[] cHits = Physics.RaycastAll(cRay);
+            for (int j = 0; j < cHits.Length; j++)
             {
-                Collider collider = pHits[j].collider;
+                Collider collider = cHits[j].collider;
                 
-                foreach (GameElement pElement in _track.elements)
+                foreach (GameElement cElement in _track.elements)
                 {
                     // Remove succeeds only for elements on the current tile, so hits on other
                     // tiles, or with no node or tile selected, are ignored.
-                    if (pElement.carCollider == collider && _currentNode != null && _currentNode.attached != null && _currentNode.attached.elements.Remove(pElement.data))
+                    if (cElement.carCollider == collider && _currentNode != null && _currentNode.attached != null && _currentNode.attached.elements.Remove(cElement.data))
                     {
-                        pElement.doDelete = true;
+                        cElement.doDelete = true;
                     }
                 }
             }

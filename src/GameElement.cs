@@ -70,8 +70,8 @@ public class GameElement : Element
         _carTriggered = false;
         _genericTriggered = false;
         _doDistanceDispose = true;
-        WMPoint pPoint = pData.parent.collisionAtPer(pData.per, pData.lane, 0f);
-        _pos.to(pPoint.x, pPoint.y + pData.offsetY, pPoint.z);
+        WMPoint cPoint = pData.parent.collisionAtPer(pData.per, pData.lane, 0f);
+        _pos.to(cPoint.x, cPoint.y + pData.offsetY, cPoint.z);
         _render.scaleX = _render.scaleY = _render.scaleZ = 1f;
         float rot = 0f;
         // Unparseable rotation text, such as the empty string from multi-placement, leaves rot at

@@ -333,15 +333,15 @@ public class Track : Element {
 	/// </summary>
 	public void addGameElement(GameElementData pData) {
 		//Add it to the pool
-		GameElement pGameElement = null;
+		GameElement gameElement = null;
 		if(_elementPool.ContainsKey(pData.type) && _elementPool[pData.type].Count > 0) {
 			int last = _elementPool[pData.type].Count-1;
-			pGameElement = _elementPool[pData.type][last];
+			gameElement = _elementPool[pData.type][last];
 			_elementPool[pData.type].RemoveAt(last);
 		}
 		else {
 			//There was no existing pool for the pEntity we need... for whatever reason
-			pGameElement = _createNewGameElement(pData.type);
+			gameElement = _createNewGameElement(pData.type);
 		}
 		
 		if(pData.type == GAME_ELEMENT_TYPE.COIN) {
@@ -350,8 +350,8 @@ public class Track : Element {
 		if(pData.type == GAME_ELEMENT_TYPE.BOOST_PAD) {
 			_numBoosts++;
 		}
-		pGameElement.initPool(pData);
-		_elements.Add(addElement(pGameElement) as GameElement);
+		gameElement.initPool(pData);
+		_elements.Add(addElement(gameElement) as GameElement);
 	}
 	
 	public void spawnElementsAtTile(int pTile) {
