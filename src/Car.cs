@@ -214,22 +214,22 @@ public class Car : Element
             Debug.Log("[Car](new) No collision found on car '" + pType.ToString() + "'");
         collision = null;
 
-        WheelTracker track = _car.root.GetComponentInChildren<WheelTracker>();
-        if(track != null)
+        WheelTracker wheelTracker = _car.root.GetComponentInChildren<WheelTracker>();
+        if(wheelTracker != null)
         {
-            int front = track.frontWheels.Count;
-            int rear = track.rearWheels.Count;
+            int front = wheelTracker.frontWheels.Count;
+            int rear = wheelTracker.rearWheels.Count;
             int total = front + rear;
             _wheels = new Transform[total];
             _wheelRot = new Vector3[total];
             for(int i = 0; i < front; i++)
             {
-                _wheels[i] = track.frontWheels[i];
+                _wheels[i] = wheelTracker.frontWheels[i];
                 _wheelRot[i] = Vector3.zero;
             }
             for(int i = 0; i < rear; i++)
             {
-                _wheels[i + front] = track.rearWheels[i];
+                _wheels[i + front] = wheelTracker.rearWheels[i];
                 _wheelRot[i + front] = Vector3.zero;
             }
         }
