@@ -1562,13 +1562,13 @@ public class Car : Element
     {
         // Wheels spin 90 degrees per second per unit of speed.
         float rotAmt = 90 * _speed; // degrees per second
-        Vector3 representation;
+        Vector3 wheelRot;
         for(int i = 0; i < _wheels.Length; i++)
         {
-            representation = _wheelRot[i];
-            representation.x = WMUtils.normalizeAngle(representation.x - rotAmt * dt);
-            _wheels[i].transform.localRotation = Quaternion.Euler(representation);
-            _wheelRot[i] = representation;
+            wheelRot = _wheelRot[i];
+            wheelRot.x = WMUtils.normalizeAngle(wheelRot.x - rotAmt * dt);
+            _wheels[i].transform.localRotation = Quaternion.Euler(wheelRot);
+            _wheelRot[i] = wheelRot;
         }
     }
 
