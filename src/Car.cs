@@ -910,7 +910,7 @@ public class Car : Element
         }
 
         _updateParticles(dt);
-        _setSmokeRate(1f - (float)(_speed / maxSpeed));
+        _setSmokeRate(1f - (_speed / maxSpeed));
     }
 
     private void _testCarEliminated(bool pFlagFinish)
@@ -1071,7 +1071,7 @@ public class Car : Element
             // AI goals are redrawn every 0.2 to 0.8 seconds from the shared weights. IDLE at 7
             // dominates, out of a total of 10.2.
             _aiResetTime = WMUtils.getRandom(0.2f, 0.8f, true);
-            _goal = (AI_GOAL)(int)RalnoTec.instance.weight.getRandomObjectFromSession("aiweight");
+            _goal = (AI_GOAL)RalnoTec.instance.weight.getRandomObjectFromSession("aiweight");
         }
     }
 
