@@ -1238,7 +1238,7 @@ public class Car : Element
         _dispatchEvent("event_start_boost");
 
         _nitroBoostTimer = _boostLength() * 0.5f;
-        if(_boostSound.volume == 0) RalnoTec.instance.sound.playClip("elem_boost_hit", _SCALE_MAX_SPEED, true);
+        if(_boostSound.volume == 0) RalnoTec.instance.sound.playClip("elem_boost_hit", 0.1f, true);
         if(RalnoTec.instance.sound.mutedSfx == false && RalnoTec.instance.sound.isActive)
             _boostSound.volume = 0.1f;
     }
@@ -1254,7 +1254,7 @@ public class Car : Element
         }
 
         _boostTimer = _boostLength();
-        if(_boostSound.volume == 0) RalnoTec.instance.sound.playClip("elem_boost_hit", _SCALE_MAX_SPEED, true);
+        if(_boostSound.volume == 0) RalnoTec.instance.sound.playClip("elem_boost_hit", 0.1f, true);
         if(RalnoTec.instance.sound.mutedSfx == false && RalnoTec.instance.sound.isActive)
             _boostSound.volume = 0.1f;
     }
